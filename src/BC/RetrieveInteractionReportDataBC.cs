@@ -12,6 +12,7 @@ namespace Encore.ReportsManagement.BC
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using EquipmentType = Encore.DataContainers.EquipmentType;
 
     /// <summary>
     /// This class has functionalities for accessing data from the Database.

@@ -20,6 +20,8 @@ namespace Encore.ReportsManagement.BW
     using Zentevik.Obtedex.ActiveReports.DataContainers;
     using Zentevik.Obtedex.ActiveReports.DataContainers.CCBAudit;
     using Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient;
+    using EquipmentType = Encore.DataContainers.EquipmentType;
+    using Patient = Zentevik.Obtedex.ActiveReports.DataContainers.Patient;
 
     /// <summary>
     /// Encapsulates the Business Workflow for all the reports of the Business Reports (only by accessing the Business Logic Layer).

@@ -23,6 +23,7 @@ using Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires;
 using Encore.BL.DeviceDefinition.Parser;
 using InteractionData = Zentevik.Obtedex.ActiveReports.DataContainers.InteractionData;
 using Patient = Zentevik.Obtedex.ActiveReports.DataContainers.Patient;
+using EquipmentType = Encore.DataContainers.EquipmentType;
 
 namespace Encore.ReportsManagement.BW
 {

@@ -35,6 +35,8 @@ using Encore.DataContainers.Entity;
 using Encore.BL;
 using EntitySettingDefinitions = Encore.DataContainers.Entity.EntitySettingDefinitions;
 using TemplateTypes = Encore.ReportTemplateManagement.Contract.Enumerations.TemplateTypes;
+using Patient = Zentevik.Obtedex.ActiveReports.DataContainers.Patient;
+using UnitOfPressure = Encore.DataContainers.UnitOfPressure;
 
 namespace Encore.ReportsManagement.BW
 #nullable enable

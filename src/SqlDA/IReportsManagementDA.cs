@@ -8,6 +8,7 @@ using Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires;
 using Zentevik.Obtedex.ActiveReports.DataContainers.CCBAudit;
 using Encore.Utilities.DataContainers;
 using Encore.DataContainers;
+using EquipmentType = Encore.DataContainers.EquipmentType;
 
 namespace Encore.ReportsManagement.SqlDA
 {

@@ -11,9 +11,9 @@ namespace Encore.ReportsManagement.SqlDA
    using Encore.Utilities.DataContainers;
    using Zentevik.Obtedex.ActiveReports.DataContainers;
    using Zentevik.Obtedex.ActiveReports.DataContainers.CCBAudit;
-   using Zentevik.Obtedex.ActiveReports.DataContainers.ComplianceVIC90;
    using Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires;
    using Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck;
+   using ContactMethodsData = Zentevik.Obtedex.ActiveReports.DataContainers.ContactMethodsData;
 
    /// <summary>
    /// SQL Server data access object for report management.

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using Encore.DAL.Interface.Reporting;
+using Encore.SqlServer.Contract;
+
+namespace Encore.DAL.SQLServer
+{
+    /// <summary>
+    /// Therapy usage figures for reports, from the database.
+    /// </summary>
+    public class TherapyDataAccess : DALBase, ITherapyDataAccess
+    {
+        public DataSet GetCrossPatientStatistics(int companyId, DataTable patientIds, string entityType, DateTime startTime, DateTime endTime, int minutesPerDayToConsiderUsage, bool processAllData)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataSet GetCrossPatientPhonedInComplianceStatistics(string userName, int companyId, List<int> patientIds, string entityType, DateTime startTime, DateTime endTime)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetPatientIDByInteraction(int interactionId)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

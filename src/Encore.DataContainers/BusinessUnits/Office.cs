@@ -1,0 +1,12 @@
+namespace Encore.DataContainers.BusinessUnits
+{
+    /// <summary>
+    /// An office of a company.
+    /// </summary>
+    public class Office
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public AddressData Address { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+namespace Encore.DataContainers
+{
+    /// <summary>
+    /// A patient due for a mask replacement.
+    /// </summary>
+    public class MaskReplacementDetails
+    {
+        public int DaysToExpire { get; set; }
+        public DateTime LastMaskPrescriptionDate { get; set; }
+        public int InteractionID { get; set; }
+        public string LastMaskPrescriptionMaskType { get; set; }
+        public string MaskReplacementRate { get; set; }
+        public int MaskReplacementMonths { get; set; }
+        public string InsuranceName { get; set; }
+        public string PlanName { get; set; }
+        public string ClinicianName { get; set; }
+        public string Email { get; set; }
+        public string HomePhone { get; set; }
+        public string PostalCode { get; set; }
+        public string State { get; set; }
+        public string City { get; set; }
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string LastName { get; set; }
+        public string FirstName { get; set; }
+        public bool Active { get; set; }
+    }
+}

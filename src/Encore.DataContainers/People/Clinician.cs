@@ -1,0 +1,10 @@
+namespace Encore.DataContainers.People
+{
+    /// <summary>
+    /// A clinician of the company.
+    /// </summary>
+    public class Clinician
+    {
+        public Person AssociatedPerson { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Encore.DataContainers.People
+{
+    /// <summary>
+    /// An organisation known by its name (group practice, sleep lab).
+    /// </summary>
+    public class NamedEntity
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using Encore.DataContainers.Inventory;
+
+namespace Encore.DataContainers.Prescription
+{
+    /// <summary>
+    /// A mask prescribed to a patient.
+    /// </summary>
+    public class MaskPrescriptionData
+    {
+        public DateTime PrescriptionDate { get; set; }
+        public Equipment Equipment { get; set; }
+    }
+}

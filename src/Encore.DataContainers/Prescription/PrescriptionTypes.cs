@@ -1,0 +1,10 @@
+namespace Encore.DataContainers.Prescription
+{
+    /// <summary>
+    /// Where a device prescription came from.
+    /// </summary>
+    public enum PrescriptionTypes
+    {
+        PrescriptionCentralDataLoader = 1
+    }
+}

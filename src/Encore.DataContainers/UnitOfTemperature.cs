@@ -1,0 +1,9 @@
+namespace Encore.DataContainers
+{
+    /// <summary>
+    /// Temperature unit setting.
+    /// </summary>
+    public enum UnitOfTemperature
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Encore.PatientDeviceMessage.Contract
+{
+    /// <summary>
+    /// State of a message; the numbers are stored in the database.
+    /// </summary>
+    public enum MessageState
+    {
+        Deleted = 1
+    }
+}

@@ -1,0 +1,11 @@
+namespace Encore.PatientDeviceMessage.Contract
+{
+    /// <summary>
+    /// Delivery status of a message interaction; the numbers are stored in the database.
+    /// </summary>
+    public enum MessageStatus
+    {
+        PatientDelete = 1,
+        BatchClear = 2
+    }
+}

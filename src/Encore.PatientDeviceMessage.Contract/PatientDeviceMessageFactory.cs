@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Encore.PatientDeviceMessage.Contract
+{
+    /// <summary>
+    /// Hands out the class implementing a patient message contract.
+    /// </summary>
+    public static class PatientDeviceMessageFactory
+    {
+        private static readonly Dictionary<Type, Func<object>> objects = new Dictionary<Type, Func<object>>
+        {
+            { typeof(IRetrievePatientMessages), () => new RetrievePatientMessages() },
+        };
+
+        public static T GetObject<T>()
+        {
+            return (T)objects[typeof(T)]();
+        }
+    }
+}

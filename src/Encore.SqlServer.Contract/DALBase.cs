@@ -1,0 +1,22 @@
+using System.Threading;
+
+namespace Encore.SqlServer.Contract
+{
+    /// <summary>
+    /// Base of the data access classes: the database and the current user's name.
+    /// </summary>
+    public abstract class DALBase
+    {
+        private readonly EncoreDatabase database = new EncoreDatabase();
+
+        protected EncoreDatabase DBEncore
+        {
+            get { return database; }
+        }
+
+        protected string Username
+        {
+            get { return Thread.CurrentPrincipal?.Identity?.Name; }
+        }
+    }
+}

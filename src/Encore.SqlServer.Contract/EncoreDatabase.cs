@@ -1,0 +1,85 @@
+using System.Data;
+using Encore.Utilities;
+using MySqlConnector;
+
+namespace Encore.SqlServer.Contract
+{
+    /// <summary>
+    /// Runs stored procedures on the Encore database. Every call opens its own pooled connection
+    /// and closes it when done (a reader closes it when disposed), so nothing leaks when a caller
+    /// never calls Disconnect.
+    /// </summary>
+    public class EncoreDatabase
+    {
+        private const string DefaultConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
+
+        public ISqlCommandWrapper CreateCommand(string procedureName)
+        {
+            return new SqlCommandWrapper(procedureName);
+        }
+
+        public DataSet GetDataSet(ISqlCommandWrapper command)
+        {
+            var dataSet = new DataSet();
+            using (var connection = Open(command))
+            using (var adapter = new MySqlDataAdapter(Command(command)))
+            {
+                adapter.Fill(dataSet);
+            }
+            return dataSet;
+        }
+
+        public DataTable GetDataTable(ISqlCommandWrapper command)
+        {
+            var dataTable = new DataTable();
+            using (var connection = Open(command))
+            using (var adapter = new MySqlDataAdapter(Command(command)))
+            {
+                adapter.Fill(dataTable);
+            }
+            return dataTable;
+        }
+
+        public IDataReader GetDataReader(ISqlCommandWrapper command)
+        {
+            Open(command);
+            return Command(command).ExecuteReader(CommandBehavior.CloseConnection);
+        }
+
+        public object ExecuteScalar(ISqlCommandWrapper command)
+        {
+            using (var connection = Open(command))
+            {
+                return Command(command).ExecuteScalar();
+            }
+        }
+
+        public int ExecuteNonQuery(ISqlCommandWrapper command)
+        {
+            using (var connection = Open(command))
+            {
+                return Command(command).ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Nothing stays open between calls, so there is nothing to close.
+        /// </summary>
+        public void Disconnect()
+        {
+        }
+
+        private static MySqlCommand Command(ISqlCommandWrapper command)
+        {
+            return ((SqlCommandWrapper)command).Command;
+        }
+
+        private static MySqlConnection Open(ISqlCommandWrapper command)
+        {
+            var connection = new MySqlConnection(Config.GetString("EncoreConnectionString", DefaultConnectionString));
+            connection.Open();
+            Command(command).Connection = connection;
+            return connection;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Encore.Utilities.DataContainers
+{
+    /// <summary>
+    /// A postal address as shown on a report.
+    /// </summary>
+    public class AddressDC
+    {
+        public string Street1 { get; set; }
+        public string Street2 { get; set; }
+        public string Street3 { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string PostalCode { get; set; }
+        public string Country { get; set; }
+        public string CountryName { get; set; }
+    }
+}

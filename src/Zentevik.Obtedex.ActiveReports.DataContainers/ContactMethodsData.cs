@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace Zentevik.Obtedex.ActiveReports.DataContainers
+{
+    /// <summary>
+    /// One value per contact kind.
+    /// </summary>
+    public class ContactMethodsData
+    {
+        private readonly Dictionary<ContactMethodType, string> values = new Dictionary<ContactMethodType, string>();
+
+        public void SetValue(ContactMethodType type, string value)
+        {
+            values[type] = value;
+        }
+
+        /// <summary>
+        /// A kind never set gives null.
+        /// </summary>
+        public string GetValue(ContactMethodType type)
+        {
+            string value;
+            return values.TryGetValue(type, out value) ? value : null;
+        }
+    }
+}

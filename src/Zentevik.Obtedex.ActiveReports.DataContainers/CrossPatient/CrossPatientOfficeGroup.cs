@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient
+{
+    /// <summary>
+    /// One office of the cross-patient report and its groups.
+    /// </summary>
+    public class CrossPatientOfficeGroup
+    {
+        public string OfficeName { get; set; }
+        public string OfficeAddress1 { get; set; }
+        public string OfficeAddress2 { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string Zipcode { get; set; }
+        public string Country { get; set; }
+        public int MinimumCompliance { get; set; }
+        public List<CrossPatientGroup> CrossPatientGroup { get; set; } = new List<CrossPatientGroup>();
+    }
+}

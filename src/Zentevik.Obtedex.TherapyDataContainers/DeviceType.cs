@@ -1,0 +1,9 @@
+namespace Zentevik.Obtedex.TherapyDataContainers
+{
+    /// <summary>
+    /// Device families by their id.
+    /// </summary>
+    public enum DeviceType
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck
+{
+    /// <summary>
+    /// One performance check code as the device sent it.
+    /// </summary>
+    public class PerformanceCheckCodeRaw
+    {
+        public PerformanceCheckCodeRaw(byte codeNumber, byte sequenceNumber, List<byte> rawData, string obfuscatedStringData)
+        {
+            CodeNumber = codeNumber;
+            SequenceNumber = sequenceNumber;
+            RawData = rawData;
+            ObfuscatedStringData = obfuscatedStringData;
+        }
+
+        public byte CodeNumber { get; private set; }
+        public byte SequenceNumber { get; private set; }
+        public List<byte> RawData { get; private set; }
+        public string ObfuscatedStringData { get; private set; }
+    }
+}
