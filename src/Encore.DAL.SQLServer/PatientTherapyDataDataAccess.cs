@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Encore.DAL.Interface;
 using Encore.SqlServer.Contract;
+using Encore.Utilities;
 
 namespace Encore.DAL.SQLServer
 {
@@ -12,7 +14,19 @@ namespace Encore.DAL.SQLServer
     {
         public IList<DateTime> GetInactiveDaysByPatient(int patientId)
         {
-            throw new NotImplementedException();
+            var days = new List<DateTime>();
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetInactiveDaysByPatient"))
+            {
+                command.AddInParameter("@PatientID", SqlDbType.Int, patientId);
+                using (IDataReader reader = DBEncore.GetDataReader(command))
+                {
+                    while (reader.Read())
+                    {
+                        days.Add(Utility.GetSafeDateTime(reader["InactiveDate"]));
+                    }
+                }
+            }
+            return days;
         }
     }
 }

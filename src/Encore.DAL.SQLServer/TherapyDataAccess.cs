@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Encore.DAL.Interface.Reporting;
 using Encore.SqlServer.Contract;
+using Encore.Utilities;
 
 namespace Encore.DAL.SQLServer
 {
@@ -23,7 +24,11 @@ namespace Encore.DAL.SQLServer
 
         public int GetPatientIDByInteraction(int interactionId)
         {
-            throw new NotImplementedException();
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetPatientIDByInteraction"))
+            {
+                command.AddInParameter("@InteractionID", SqlDbType.Int, interactionId);
+                return Utility.GetSafeInt(DBEncore.ExecuteScalar(command));
+            }
         }
     }
 }

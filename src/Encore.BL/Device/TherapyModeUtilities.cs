@@ -8,19 +8,28 @@ namespace Encore.BL.Device
     /// </summary>
     public static class TherapyModeUtilities
     {
+        /// <summary>
+        /// A device's unit mode is the therapy mode of the same name.
+        /// </summary>
         public static TherapyModes MapUnitMode(UnitModes unitMode)
         {
-            throw new NotImplementedException();
+            return (TherapyModes)Enum.Parse(typeof(TherapyModes), unitMode.ToString());
         }
 
+        /// <summary>
+        /// Ventilator bi-level modes: spontaneous/timed, timed and AVAPS.
+        /// </summary>
         public static bool IsVentBiLevelMode(TherapyModes mode)
         {
-            throw new NotImplementedException();
+            return mode == TherapyModes.BiLevelST || mode == TherapyModes.BiLevelT || mode == TherapyModes.AVAPS;
         }
 
+        /// <summary>
+        /// Fixed or automatic CPAP, whatever the variant.
+        /// </summary>
         public static bool IsCPAPMode(TherapyModes mode, int modeVariant)
         {
-            throw new NotImplementedException();
+            return mode == TherapyModes.CPAP || mode == TherapyModes.AutoCPAP;
         }
     }
 }
