@@ -50,6 +50,7 @@ CREATE TABLE IF NOT EXISTS Patient (
   PCPID INT NULL,
   ClinicianID INT NULL,
   LowSaturationThreshold INT NOT NULL DEFAULT 88,
+  MaskReplacementMonths INT NOT NULL DEFAULT 0,
   Active BOOLEAN NOT NULL DEFAULT 1
 );
 
@@ -75,6 +76,62 @@ CREATE TABLE IF NOT EXISTS InactiveDay (
   PatientID INT NOT NULL,
   InactiveDate DATETIME NOT NULL,
   PRIMARY KEY (PatientID, InactiveDate)
+);
+
+CREATE TABLE IF NOT EXISTS PhoneInCompliance (
+  PhoneInComplianceID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  InteractionID INT NOT NULL,
+  TotalTherapyHours DOUBLE NOT NULL DEFAULT 0,
+  TotalSessions4Hours INT NOT NULL DEFAULT 0,
+  Checksum INT UNSIGNED NULL,
+  HumidifierSettings INT NULL,
+  TotalBlowerHours DOUBLE NOT NULL DEFAULT 0,
+  TherapyStartDate DATETIME NOT NULL,
+  TherapyHours7DayAvg DOUBLE NULL,
+  TherapyHours30DayAvg DOUBLE NULL,
+  Sessions4HoursIn7Days INT NULL,
+  Sessions4HoursIn30Days INT NULL,
+  KEY (InteractionID)
+);
+
+CREATE TABLE IF NOT EXISTS ComplianceVIC (
+  InteractionID INT NOT NULL PRIMARY KEY,
+  DaysMoreThan4Hours INT NOT NULL DEFAULT 0,
+  Checkcode VARCHAR(20) NULL,
+  StartDateFromDevice DATETIME NOT NULL,
+  ProvidedBy VARCHAR(100) NULL,
+  RecordedBy VARCHAR(100) NULL
+);
+
+CREATE TABLE IF NOT EXISTS ComplianceVIC90 (
+  InteractionID INT NOT NULL PRIMARY KEY,
+  AverageCode BOOLEAN NOT NULL DEFAULT 0,
+  AverageTherapyHoursPerDay DOUBLE NOT NULL DEFAULT 0,
+  Best30StartDate DATETIME NULL,
+  Best30EndDate DATETIME NULL,
+  Best30CompliantDays TINYINT UNSIGNED NULL,
+  CompliantDays TINYINT UNSIGNED NULL,
+  DaysWithUsage TINYINT UNSIGNED NULL,
+  VIC90Code VARCHAR(20) NULL,
+  StartDate DATETIME NOT NULL,
+  EndDate DATETIME NOT NULL,
+  ProvidedBy VARCHAR(100) NULL,
+  RecordedBy VARCHAR(100) NULL,
+  RangeAchieved BOOLEAN NOT NULL DEFAULT 0
+);
+
+-- One therapy data download from a device, tagged with its interaction.
+CREATE TABLE IF NOT EXISTS TherapyDownload (
+  InteractionID INT NOT NULL PRIMARY KEY,
+  PatientID INT NOT NULL,
+  DeviceModel VARCHAR(50) NULL,
+  DeviceDescription VARCHAR(100) NULL,
+  SerialNumber VARCHAR(50) NULL,
+  FirmwareVersion VARCHAR(50) NULL,
+  FirstSessionTime DATETIME NULL,
+  LastSessionTime DATETIME NULL,
+  Suspect BOOLEAN NOT NULL DEFAULT 0,
+  KEY (PatientID)
 );
 
 CREATE TABLE IF NOT EXISTS EntitySetting (
