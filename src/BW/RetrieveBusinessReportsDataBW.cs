@@ -186,6 +186,17 @@ namespace Encore.ReportsManagement.BW
         }
 
         /// <summary>
+        /// Gets the data for the CCB Audit Report
+        /// </summary>
+        /// <param name="ccbNumber">The CCB ticket number</param>
+        /// <returns>The device approval changes made under the ticket, with their country names</returns>
+        public CCBAuditData GetCCBAuditData(string ccbNumber)
+        {
+            RetrieveBusinessReportsDataBC reportDataRetriever = new RetrieveBusinessReportsDataBC();
+            return reportDataRetriever.GetCCBAuditData(ccbNumber);
+        }
+
+        /// <summary>
         /// Gets the Office Id for the person
         /// </summary>
         /// <param name="patientId">The person's Id</param>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Zentevik.Obtedex.ActiveReports.DataContainers;
+using Zentevik.Obtedex.ActiveReports.DataContainers.CCBAudit;
 using Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient;
 using EquipmentType = Encore.DataContainers.EquipmentType;
 
@@ -19,5 +20,6 @@ namespace Encore.ReportsManagement.Contract.Interfaces
         MemoryStream GetDispensingReportDetails(string softwareVersion, DateTime startDate, DateTime endDate, List<int> offices, List<EquipmentType> equipmentTypeList, bool currentPrescription, bool useNHSNumberFeature);
         MemoryStream GetCompanyUserReportDetails(string softwareVersion);
         MemoryStream GetCNAMBillingReport(int companyId);
+        CCBAuditData GetCCBAuditData(string ccbNumber);
     }
 }
