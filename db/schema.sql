@@ -17,7 +17,8 @@ CREATE TABLE IF NOT EXISTS Person (
   HomePhone VARCHAR(30) NULL,
   WorkPhone VARCHAR(30) NULL,
   Email VARCHAR(100) NULL,
-  Fax VARCHAR(30) NULL
+  Fax VARCHAR(30) NULL,
+  AlternatePhone VARCHAR(30) NULL
 );
 
 CREATE TABLE IF NOT EXISTS Office (
@@ -35,7 +36,10 @@ CREATE TABLE IF NOT EXISTS Office (
 
 CREATE TABLE IF NOT EXISTS Physician (
   PhysicianID INT NOT NULL PRIMARY KEY,
-  GroupPractice VARCHAR(100) NULL
+  GroupPractice VARCHAR(100) NULL,
+  HospitalAffiliation VARCHAR(100) NULL,
+  SpecialityDesc VARCHAR(100) NULL,
+  UniquePhysicianID VARCHAR(50) NULL
 );
 
 CREATE TABLE IF NOT EXISTS Patient (
@@ -51,7 +55,15 @@ CREATE TABLE IF NOT EXISTS Patient (
   ClinicianID INT NULL,
   LowSaturationThreshold INT NOT NULL DEFAULT 88,
   MaskReplacementMonths INT NOT NULL DEFAULT 0,
-  Active BOOLEAN NOT NULL DEFAULT 1
+  Active BOOLEAN NOT NULL DEFAULT 1,
+  SleepLabID INT NULL,
+  BestTimeToContact VARCHAR(50) NULL,
+  GenderID INT NOT NULL DEFAULT 0,
+  MaritalStatusID INT NOT NULL DEFAULT 0,
+  PreferredContactMethodID INT NOT NULL DEFAULT 0,
+  GovernmentID VARCHAR(50) NULL,
+  SetupDate DATETIME NULL,
+  StuckInAutoTrial BOOLEAN NOT NULL DEFAULT 0
 );
 
 CREATE TABLE IF NOT EXISTS Interaction (
@@ -131,6 +143,7 @@ CREATE TABLE IF NOT EXISTS TherapyDownload (
   FirstSessionTime DATETIME NULL,
   LastSessionTime DATETIME NULL,
   Suspect BOOLEAN NOT NULL DEFAULT 0,
+  TherapyMode VARCHAR(50) NULL,
   KEY (PatientID)
 );
 
@@ -534,6 +547,582 @@ BEGIN
   IF found = 0 THEN
     SET Suspect = 0, FirstSessionTime = NOW(), LastSessionTime = FirstSessionTime;
   END IF;
+END //
+
+DELIMITER ;
+
+-- A device prescription, tagged with the Prescribe (Device Rx) interaction that realized it
+-- (the interaction gives the patient, the time and the creator).
+CREATE TABLE IF NOT EXISTS DeviceRx (
+  InteractionID INT NOT NULL PRIMARY KEY,
+  Device VARCHAR(50) NOT NULL,
+  ModelNumber VARCHAR(50) NULL,
+  CircuitType VARCHAR(50) NOT NULL,
+  PrescribedBy INT NULL,
+  PrescriptionTypeID INT NOT NULL DEFAULT 0,
+  RxStateID INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE IF NOT EXISTS DeviceRxSetting (
+  InteractionID INT NOT NULL,
+  SettingName VARCHAR(50) NOT NULL,
+  SettingValue VARCHAR(50) NULL,
+  PRIMARY KEY (InteractionID, SettingName)
+);
+
+-- One performance check code a device sent, tagged with its interaction.
+CREATE TABLE IF NOT EXISTS PerformanceCheckCode (
+  InteractionID INT NOT NULL,
+  CodeID TINYINT UNSIGNED NOT NULL,
+  SequenceNumber TINYINT UNSIGNED NOT NULL,
+  RawData VARBINARY(255) NOT NULL,
+  ObfuscatedStringData VARCHAR(255) NULL,
+  PRIMARY KEY (InteractionID, CodeID)
+);
+
+-- An interaction that sent messages to a patient's device, or cleared them.
+CREATE TABLE IF NOT EXISTS PatientMessageInteraction (
+  InteractionID INT NOT NULL PRIMARY KEY,
+  DeliveryStatus INT NOT NULL DEFAULT 0,
+  ClearFactoryMessages BOOLEAN NOT NULL DEFAULT 0
+);
+
+CREATE TABLE IF NOT EXISTS PatientMessage (
+  InteractionID INT NOT NULL,
+  MessageID INT NOT NULL,
+  MessageTypeID INT NOT NULL,
+  MessageStateID INT NOT NULL DEFAULT 0,
+  MessageText VARCHAR(500) NULL,
+  PreemptiveMessage BOOLEAN NOT NULL DEFAULT 0,
+  EffectiveDate DATETIME NOT NULL,
+  ExpectedEndDate DATETIME NULL,
+  RecurrenceCount INT NOT NULL DEFAULT 0,
+  RecurrenceInterval INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (InteractionID, MessageID)
+);
+
+-- An order received over HL7, linked to the interaction that recorded it.
+CREATE TABLE IF NOT EXISTS HL7Order (
+  OrderID INT NOT NULL PRIMARY KEY,
+  InteractionID INT NULL,
+  OrderNumber VARCHAR(50) NULL,
+  Active BOOLEAN NOT NULL DEFAULT 1,
+  UnitModeID INT NOT NULL DEFAULT 0,
+  UnitModeGroupID INT NOT NULL DEFAULT 0,
+  DeviceID INT NOT NULL DEFAULT 0,
+  EffectiveTime DATETIME NOT NULL,
+  TransactionTime DATETIME NOT NULL,
+  Location VARCHAR(100) NULL,
+  PatientClass VARCHAR(20) NULL,
+  KEY (InteractionID)
+);
+
+-- Patient details beyond the demographics.
+CREATE TABLE IF NOT EXISTS SleepLab (
+  SleepLabID INT NOT NULL PRIMARY KEY,
+  Name VARCHAR(100) NULL
+);
+
+-- An insurance provider's plan, with its contact.
+CREATE TABLE IF NOT EXISTS InsuranceProvider (
+  ProviderID INT NOT NULL PRIMARY KEY,
+  ProviderName VARCHAR(100) NULL,
+  PlanName VARCHAR(100) NULL,
+  ContactName VARCHAR(100) NULL,
+  Address1 VARCHAR(100) NULL,
+  Address2 VARCHAR(100) NULL,
+  City VARCHAR(50) NULL,
+  State VARCHAR(50) NULL,
+  PostalCode VARCHAR(20) NULL,
+  Country VARCHAR(50) NULL,
+  Phone VARCHAR(30) NULL,
+  Fax VARCHAR(30) NULL,
+  Email VARCHAR(100) NULL
+);
+
+-- A patient's policies: PolicyOrder 1 is the first (primary), 2 the second.
+CREATE TABLE IF NOT EXISTS InsurancePolicy (
+  PatientID INT NOT NULL,
+  PolicyOrder TINYINT UNSIGNED NOT NULL,
+  ProviderID INT NOT NULL DEFAULT 0,
+  GroupID VARCHAR(50) NULL,
+  HolderName VARCHAR(100) NULL,
+  PolicyID VARCHAR(50) NULL,
+  RelationshipToHolder VARCHAR(50) NULL,
+  PRIMARY KEY (PatientID, PolicyOrder)
+);
+
+DELIMITER //
+
+-- The prescription tagged with the interaction, then its settings.
+CREATE OR REPLACE PROCEDURE GetDeviceRxRows(IN RxInteractionID INT)
+BEGIN
+  SELECT i.PatientID, r.Device, r.ModelNumber, r.CircuitType, i.InteractionTime, i.CreatedBy,
+         r.PrescribedBy, r.PrescriptionTypeID, r.RxStateID
+  FROM DeviceRx r
+  JOIN Interaction i ON i.InteractionID = r.InteractionID
+  WHERE r.InteractionID = RxInteractionID;
+  SELECT s.SettingName, s.SettingValue
+  FROM DeviceRxSetting s
+  WHERE s.InteractionID = RxInteractionID
+  ORDER BY s.SettingName;
+END //
+
+CREATE OR REPLACE PROCEDURE GetDeviceRxByInteractionID(IN InteractionID INT)
+BEGIN
+  CALL GetDeviceRxRows(InteractionID);
+END //
+
+-- The patient's latest prescription.
+CREATE OR REPLACE PROCEDURE GetDeviceRxByPatientID(IN PatientID INT)
+BEGIN
+  CALL GetDeviceRxRows((SELECT r.InteractionID FROM DeviceRx r
+                        JOIN Interaction i ON i.InteractionID = r.InteractionID
+                        WHERE i.PatientID = PatientID
+                        ORDER BY i.InteractionTime DESC, r.InteractionID DESC LIMIT 1));
+END //
+
+-- The patient's prescription in force at the (UTC) date: the latest one realized by then.
+CREATE OR REPLACE PROCEDURE GetDeviceRxByDate(IN PatientID INT, IN RxDate DATETIME)
+BEGIN
+  CALL GetDeviceRxRows((SELECT r.InteractionID FROM DeviceRx r
+                        JOIN Interaction i ON i.InteractionID = r.InteractionID
+                        WHERE i.PatientID = PatientID AND i.InteractionTime <= RxDate
+                        ORDER BY i.InteractionTime DESC, r.InteractionID DESC LIMIT 1));
+END //
+
+CREATE OR REPLACE PROCEDURE GetDevicePerformanceCheckByInteractionID(IN InteractionID INT, OUT InteractionTime DATETIME, OUT CreatedBy INT)
+BEGIN
+  SET InteractionTime = (SELECT i.InteractionTime FROM Interaction i WHERE i.InteractionID = InteractionID);
+  SET CreatedBy = (SELECT i.CreatedBy FROM Interaction i WHERE i.InteractionID = InteractionID);
+  SELECT c.CodeID, c.SequenceNumber, c.RawData, c.ObfuscatedStringData
+  FROM PerformanceCheckCode c
+  WHERE c.InteractionID = InteractionID
+  ORDER BY c.SequenceNumber, c.CodeID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetPatientMessagesInteraction(IN InteractionID INT)
+BEGIN
+  SELECT i.InteractionID, i.PatientID, i.CreatedBy, i.InteractionTime, m.DeliveryStatus, m.ClearFactoryMessages
+  FROM Interaction i
+  JOIN PatientMessageInteraction m ON m.InteractionID = i.InteractionID
+  WHERE i.InteractionID = InteractionID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetPatientMessages(IN InteractionID INT)
+BEGIN
+  SELECT m.MessageID, m.MessageTypeID, m.MessageStateID, m.MessageText, m.PreemptiveMessage,
+         m.EffectiveDate, m.ExpectedEndDate, m.RecurrenceCount, m.RecurrenceInterval
+  FROM PatientMessage m
+  WHERE m.InteractionID = InteractionID
+  ORDER BY m.EffectiveDate, m.MessageID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetPatientTimeZone(IN PatientID INT)
+BEGIN
+  SELECT p.TimeZone FROM Patient p WHERE p.PatientID = PatientID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetHL7Order(IN OrderID INT)
+BEGIN
+  SELECT o.OrderID, o.OrderNumber, o.Active, o.UnitModeID, o.UnitModeGroupID, o.DeviceID,
+         o.EffectiveTime, o.TransactionTime, o.Location, o.PatientClass
+  FROM HL7Order o
+  WHERE o.OrderID = OrderID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetHL7OrderIDByInteraction(IN InteractionID INT)
+BEGIN
+  SELECT o.OrderID FROM HL7Order o WHERE o.InteractionID = InteractionID;
+END //
+
+-- The patient with the people and lab linked to them, then their policies.
+CREATE OR REPLACE PROCEDURE GetPatientDetail(IN PatientID INT)
+BEGIN
+  SELECT p.PCPID, pcp.FirstName AS PCPFirstName, pcp.LastName AS PCPLastName, pcp.Title AS PCPTitle,
+         p.SleepDrID, sd.FirstName AS SleepDrFirstName, sd.LastName AS SleepDrLastName, sd.Title AS SleepDrTitle,
+         p.ClinicianID, c.FirstName AS ClinicianFirstName, c.LastName AS ClinicianLastName, c.Title AS ClinicianTitle,
+         p.SleepLabID, l.Name AS SleepLabName, p.BestTimeToContact, p.GenderID, p.MaritalStatusID, p.PreferredContactMethodID
+  FROM Patient p
+  LEFT JOIN Person pcp ON pcp.PersonID = p.PCPID
+  LEFT JOIN Person sd ON sd.PersonID = p.SleepDrID
+  LEFT JOIN Person c ON c.PersonID = p.ClinicianID
+  LEFT JOIN SleepLab l ON l.SleepLabID = p.SleepLabID
+  WHERE p.PatientID = PatientID;
+  SELECT ip.PolicyOrder, ip.ProviderID, ip.GroupID, ip.HolderName, ip.PolicyID, ip.RelationshipToHolder
+  FROM InsurancePolicy ip
+  WHERE ip.PatientID = PatientID
+  ORDER BY ip.PolicyOrder;
+END //
+
+CREATE OR REPLACE PROCEDURE GetInsuranceProvider(IN ProviderID INT)
+BEGIN
+  SELECT v.ProviderID, v.ProviderName, v.PlanName, v.ContactName, v.Address1, v.Address2, v.City,
+         v.State, v.PostalCode, v.Country, v.Phone, v.Fax, v.Email
+  FROM InsuranceProvider v
+  WHERE v.ProviderID = ProviderID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetPhysician(IN PersonID INT)
+BEGIN
+  SELECT pp.PersonID, pp.FirstName, pp.LastName, pp.Title, pp.Address1, pp.Address2, pp.City,
+         pp.State, pp.PostalCode, pp.Country, pp.HomePhone, pp.WorkPhone, pp.Email, pp.Fax,
+         ph.GroupPractice, ph.HospitalAffiliation, ph.SpecialityDesc, ph.UniquePhysicianID
+  FROM Person pp
+  LEFT JOIN Physician ph ON ph.PhysicianID = pp.PersonID
+  WHERE pp.PersonID = PersonID;
+END //
+
+DELIMITER ;
+
+-- A patient's therapy usage on one day.
+CREATE TABLE IF NOT EXISTS DailyTherapyUsage (
+  PatientID INT NOT NULL,
+  UsageDate DATE NOT NULL,
+  UsageMinutes INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (PatientID, UsageDate)
+);
+
+-- A person who signs in, with the company and office they work for.
+CREATE TABLE IF NOT EXISTS UserAccount (
+  UserID INT NOT NULL PRIMARY KEY,
+  CompanyID INT NOT NULL,
+  OfficeID INT NOT NULL,
+  Username VARCHAR(100) NOT NULL,
+  Active BOOLEAN NOT NULL DEFAULT 1,
+  KEY (CompanyID)
+);
+
+CREATE TABLE IF NOT EXISTS AuditLog (
+  AuditLogID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  UserActionID INT NOT NULL,
+  CompanyID INT NOT NULL,
+  OfficeID INT NOT NULL,
+  UserID INT NOT NULL,
+  PatientID INT NOT NULL,
+  Details VARCHAR(1000) NULL,
+  AuditTime DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+DELIMITER //
+
+CREATE OR REPLACE PROCEDURE InsertAuditLog(IN UserActionID INT, IN CompanyID INT, IN OfficeID INT, IN UserID INT,
+                                           IN PatientID INT, IN Details VARCHAR(1000))
+BEGIN
+  INSERT INTO AuditLog (UserActionID, CompanyID, OfficeID, UserID, PatientID, Details)
+  VALUES (UserActionID, CompanyID, OfficeID, UserID, PatientID, Details);
+END //
+
+CREATE OR REPLACE PROCEDURE GetOfficeByID(IN OfficeID INT)
+BEGIN
+  SELECT o.Name, o.Address1, o.Address2, o.City, o.State, o.PostalCode, o.Country
+  FROM Office o
+  WHERE o.OfficeID = OfficeID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetOfficeIdByPersonId(IN PersonID INT)
+BEGIN
+  SELECT u.OfficeID FROM UserAccount u WHERE u.UserID = PersonID;
+END //
+
+-- The company's patients in the offices (a comma-separated list) with their current mask,
+-- humidifier and device mode; FilterBy and IncludeInactive are SQL conditions on these columns,
+-- appended as given. Ordered by office, then by the column of the OrderBy group.
+CREATE OR REPLACE PROCEDURE GetCrossPatientData(IN Username VARCHAR(100), IN CompanyID INT, IN Offices TEXT,
+                                                IN FilterBy VARCHAR(1000), IN IncludeInactive VARCHAR(100),
+                                                IN OrderBy VARCHAR(50))
+BEGIN
+  PREPARE crossPatient FROM CONCAT(
+    'SELECT cp.* FROM (',
+    ' SELECT p.PatientID, p.PatientUUID, p.GovernmentID, pp.FirstName, pp.LastName,',
+    '  p.OfficeID AS PrimaryClinicianOfficeID, p.ClinicianID, p.SleepDrID, p.SleepLabID, p.Active,',
+    '  p.SetupDate AS PatientSetupDate,',
+    '  (SELECT MIN(r.InteractionTime) FROM Interaction r WHERE r.PatientID = p.PatientID AND r.InteractionTypeID = 1) AS RxIssuedOnDate,',
+    '  (SELECT ip.ProviderID FROM InsurancePolicy ip WHERE ip.PatientID = p.PatientID AND ip.PolicyOrder = 1) AS InsuranceProviderID1,',
+    '  (SELECT ip.ProviderID FROM InsurancePolicy ip WHERE ip.PatientID = p.PatientID AND ip.PolicyOrder = 2) AS InsuranceProviderID2,',
+    '  (SELECT d.TherapyMode FROM TherapyDownload d JOIN Interaction di ON di.InteractionID = d.InteractionID',
+    '   WHERE d.PatientID = p.PatientID ORDER BY di.InteractionTime DESC, d.InteractionID DESC LIMIT 1) AS DeviceMode,',
+    '  (SELECT m.Description FROM MaskPrescription m WHERE m.PatientID = p.PatientID',
+    '   ORDER BY m.PrescriptionDate DESC, m.MaskPrescriptionID DESC LIMIT 1) AS Mask,',
+    '  (SELECT e.Description FROM EquipmentPrescription e JOIN Interaction ei ON ei.InteractionID = e.InteractionID',
+    '   WHERE ei.PatientID = p.PatientID AND e.EquipmentTypeID = 5',
+    '   ORDER BY ei.InteractionTime DESC, e.EquipmentPrescriptionID DESC LIMIT 1) AS Humidifier,',
+    '  '''' AS NoGroup',
+    ' FROM Patient p JOIN Person pp ON pp.PersonID = p.PatientID',
+    ' WHERE p.CompanyID = ? AND FIND_IN_SET(p.OfficeID, ?)) cp',
+    ' WHERE 1 = 1', FilterBy, IncludeInactive,
+    ' ORDER BY cp.PrimaryClinicianOfficeID, CASE ? WHEN ''PatientInterface'' THEN cp.Mask',
+    '  WHEN ''HumidifierType'' THEN cp.Humidifier WHEN ''NoGroups'' THEN cp.NoGroup ELSE cp.DeviceMode END, cp.PatientID');
+  EXECUTE crossPatient USING CompanyID, Offices, OrderBy;
+  DEALLOCATE PREPARE crossPatient;
+END //
+
+CREATE OR REPLACE PROCEDURE GetCrossPatientPhonedInComplianceData(IN UserName VARCHAR(100), IN CompanyID INT, IN Offices TEXT,
+                                                                  IN FilterBy VARCHAR(1000), IN IncludeInactive VARCHAR(100),
+                                                                  IN OrderBy VARCHAR(50))
+BEGIN
+  CALL GetCrossPatientData(UserName, CompanyID, Offices, FilterBy, IncludeInactive, OrderBy);
+END //
+
+-- Per patient of the list (comma-separated ids) of the company: the days with usage between the
+-- dates (every day with ProcessAllData), the average hours a day and the percent of those days
+-- whose usage reaches MinutesPerDay.
+CREATE OR REPLACE PROCEDURE GetCrossPatientStatistics(IN CompanyID INT, IN PatientIDs TEXT, IN StartTime DATETIME,
+                                                      IN EndTime DATETIME, IN MinutesPerDay INT, IN ProcessAllData BOOLEAN)
+BEGIN
+  DROP TEMPORARY TABLE IF EXISTS CrossPatientStatistics;
+  CREATE TEMPORARY TABLE CrossPatientStatistics (
+    PatientID INT NOT NULL PRIMARY KEY,
+    TotalDays INT NOT NULL,
+    AvgHoursUse FLOAT NOT NULL,
+    PercentCompliant FLOAT NOT NULL
+  );
+  INSERT INTO CrossPatientStatistics
+  SELECT p.PatientID, COUNT(u.UsageDate),
+         COALESCE(SUM(u.UsageMinutes) / 60 / COUNT(u.UsageDate), 0),
+         COALESCE(SUM(u.UsageMinutes >= MinutesPerDay) * 100 / COUNT(u.UsageDate), 0)
+  FROM Patient p
+  LEFT JOIN DailyTherapyUsage u ON u.PatientID = p.PatientID
+    AND (ProcessAllData OR u.UsageDate BETWEEN DATE(StartTime) AND DATE(EndTime))
+  WHERE p.CompanyID = CompanyID AND FIND_IN_SET(p.PatientID, PatientIDs)
+  GROUP BY p.PatientID;
+  SELECT s.PatientID, s.TotalDays, s.AvgHoursUse, s.PercentCompliant FROM CrossPatientStatistics s;
+  DROP TEMPORARY TABLE CrossPatientStatistics;
+END //
+
+-- The phone-in records of the listed patients (comma-separated ids) of the company taken between
+-- the dates.
+CREATE OR REPLACE PROCEDURE GetCrossPatientPhonedInComplianceStatistics(IN UserName VARCHAR(100), IN CompanyID INT,
+                                                                        IN PatientIDs TEXT, IN StartTime DATETIME,
+                                                                        IN EndTime DATETIME)
+BEGIN
+  SELECT pc.PhoneInComplianceID, i.PatientID, pc.InteractionID, i.InteractionTime, pc.TotalTherapyHours,
+         pc.TotalSessions4Hours, pc.Checksum, pc.HumidifierSettings, pc.TotalBlowerHours, pc.TherapyStartDate,
+         pc.Sessions4HoursIn30Days, pc.Sessions4HoursIn7Days, pc.TherapyHours30DayAvg, pc.TherapyHours7DayAvg
+  FROM PhoneInCompliance pc
+  JOIN Interaction i ON i.InteractionID = pc.InteractionID
+  JOIN Patient p ON p.PatientID = i.PatientID
+  WHERE p.CompanyID = CompanyID AND FIND_IN_SET(i.PatientID, PatientIDs)
+    AND i.InteractionTime BETWEEN StartTime AND EndTime
+  ORDER BY i.PatientID, i.InteractionTime, pc.PhoneInComplianceID;
+END //
+
+-- The company's patients with a replacement period and a mask prescription, with the last one.
+CREATE OR REPLACE PROCEDURE GetMaskReplacementCandidates(IN CompanyID INT)
+BEGIN
+  SELECT m.InteractionID, m.PrescriptionDate, m.Description, p.MaskReplacementMonths,
+         ins.ProviderName, ins.PlanName, c.Title AS ClinicianTitle, c.FirstName AS ClinicianFirstName,
+         c.LastName AS ClinicianLastName, pp.Email, pp.HomePhone, pp.PostalCode, pp.State, pp.City,
+         pp.Address1, pp.Address2, pp.LastName, pp.FirstName, p.Active
+  FROM Patient p
+  JOIN Person pp ON pp.PersonID = p.PatientID
+  JOIN MaskPrescription m ON m.MaskPrescriptionID =
+       (SELECT l.MaskPrescriptionID FROM MaskPrescription l WHERE l.PatientID = p.PatientID
+        ORDER BY l.PrescriptionDate DESC, l.MaskPrescriptionID DESC LIMIT 1)
+  LEFT JOIN InsurancePolicy ip ON ip.PatientID = p.PatientID AND ip.PolicyOrder = 1
+  LEFT JOIN InsuranceProvider ins ON ins.ProviderID = ip.ProviderID
+  LEFT JOIN Person c ON c.PersonID = p.ClinicianID
+  WHERE p.CompanyID = CompanyID AND p.MaskReplacementMonths > 0
+  ORDER BY DATE_ADD(m.PrescriptionDate, INTERVAL p.MaskReplacementMonths * 30 DAY), p.PatientID;
+END //
+
+-- Every patient of the company with their people, plans, current equipment and last interaction.
+CREATE OR REPLACE PROCEDURE GetFullDemographics(IN CompanyID INT)
+BEGIN
+  SELECT p.PatientUUID, pp.FirstName, pp.MiddleName, pp.LastName, p.BirthDate, p.SetupDate,
+         pp.Address1, pp.Address2, pp.City, pp.State, pp.PostalCode, pp.Country, pp.HomePhone, pp.WorkPhone,
+         pp.AlternatePhone, pp.Fax, pp.Email, p.BestTimeToContact, p.GovernmentID,
+         ins1.ProviderName AS PrimaryInsuranceProvider, ins1.PlanName AS PrimaryInsurancePlan,
+         ins2.ProviderName AS SecondaryInsuranceProvider, ins2.PlanName AS SecondaryInsurancePlan,
+         o.Name AS DMEOffice, c.FirstName AS ClinicianFirstName, c.LastName AS ClinicianLastName, c.Title AS ClinicianTitle,
+         pcp.FirstName AS PCPFirstName, pcp.LastName AS PCPLastName, pcp.Title AS PCPTitle,
+         sd.FirstName AS SleepDrFirstName, sd.LastName AS SleepDrLastName, sd.Title AS SleepDrTitle,
+         sl.Name AS SleepLabName,
+         (SELECT d.TherapyMode FROM TherapyDownload d JOIN Interaction di ON di.InteractionID = d.InteractionID
+          WHERE d.PatientID = p.PatientID ORDER BY di.InteractionTime DESC, d.InteractionID DESC LIMIT 1) AS TherapyMode,
+         (SELECT d.DeviceDescription FROM TherapyDownload d JOIN Interaction di ON di.InteractionID = d.InteractionID
+          WHERE d.PatientID = p.PatientID ORDER BY di.InteractionTime DESC, d.InteractionID DESC LIMIT 1) AS TherapyDevice,
+         (SELECT MIN(d.FirstSessionTime) FROM TherapyDownload d WHERE d.PatientID = p.PatientID) AS ComplianceDataStart,
+         m.Description AS Mask, m.PrescriptionDate AS MaskRxDate,
+         h.Description AS Humidifier, hi.InteractionTime AS HumidifierRxDate,
+         p.Active, li.InteractionTime AS LastInteractionDate, li.InteractionTypeID AS LastInteractionType
+  FROM Patient p
+  JOIN Person pp ON pp.PersonID = p.PatientID
+  LEFT JOIN InsurancePolicy ip1 ON ip1.PatientID = p.PatientID AND ip1.PolicyOrder = 1
+  LEFT JOIN InsuranceProvider ins1 ON ins1.ProviderID = ip1.ProviderID
+  LEFT JOIN InsurancePolicy ip2 ON ip2.PatientID = p.PatientID AND ip2.PolicyOrder = 2
+  LEFT JOIN InsuranceProvider ins2 ON ins2.ProviderID = ip2.ProviderID
+  LEFT JOIN Office o ON o.OfficeID = p.OfficeID
+  LEFT JOIN Person c ON c.PersonID = p.ClinicianID
+  LEFT JOIN Person pcp ON pcp.PersonID = p.PCPID
+  LEFT JOIN Person sd ON sd.PersonID = p.SleepDrID
+  LEFT JOIN SleepLab sl ON sl.SleepLabID = p.SleepLabID
+  LEFT JOIN MaskPrescription m ON m.MaskPrescriptionID =
+       (SELECT l.MaskPrescriptionID FROM MaskPrescription l WHERE l.PatientID = p.PatientID
+        ORDER BY l.PrescriptionDate DESC, l.MaskPrescriptionID DESC LIMIT 1)
+  LEFT JOIN EquipmentPrescription h ON h.EquipmentPrescriptionID =
+       (SELECT e.EquipmentPrescriptionID FROM EquipmentPrescription e JOIN Interaction ei ON ei.InteractionID = e.InteractionID
+        WHERE ei.PatientID = p.PatientID AND e.EquipmentTypeID = 5
+        ORDER BY ei.InteractionTime DESC, e.EquipmentPrescriptionID DESC LIMIT 1)
+  LEFT JOIN Interaction hi ON hi.InteractionID = h.InteractionID
+  LEFT JOIN Interaction li ON li.InteractionID =
+       (SELECT l.InteractionID FROM Interaction l WHERE l.PatientID = p.PatientID
+        ORDER BY l.InteractionTime DESC, l.InteractionID DESC LIMIT 1)
+  WHERE p.CompanyID = CompanyID
+  ORDER BY pp.LastName, pp.FirstName, p.PatientID;
+END //
+
+-- The equipment the company's offices (comma-separated ids) handed out between the dates, of the
+-- equipment types asked (comma-separated ids); with CurrentPrescription only each patient's
+-- latest item of a type. The patient is shown by NHS (government) number or facility patient id.
+CREATE OR REPLACE PROCEDURE GetDispensingReport(IN CompanyID INT, IN StartDate DATETIME, IN EndDate DATETIME,
+                                                IN Offices TEXT, IN EquipmentTypes TEXT,
+                                                IN CurrentPrescription BOOLEAN, IN UseNHSNumber BOOLEAN)
+BEGIN
+  SELECT d.Office, d.`Equipment Type`, d.Patient, d.Description, d.`Serial Number`, d.Dispensed,
+         COUNT(*) OVER (PARTITION BY d.OfficeID, d.EquipmentTypeID) AS `Office Type Count`
+  FROM (
+    SELECT o.OfficeID, o.Name AS Office, e.EquipmentTypeID,
+           ELT(e.EquipmentTypeID, 'PAP', 'ET', 'Management', 'Mask', 'Humidifier', 'HeatedTubing', 'Manual') AS `Equipment Type`,
+           IF(UseNHSNumber, p.GovernmentID, p.PatientUUID) AS Patient, e.Description, e.SerialNumber AS `Serial Number`,
+           DATE_FORMAT(i.InteractionTime, '%Y-%m-%d') AS Dispensed, i.InteractionTime, e.EquipmentPrescriptionID,
+           ROW_NUMBER() OVER (PARTITION BY p.PatientID, e.EquipmentTypeID
+                              ORDER BY i.InteractionTime DESC, e.EquipmentPrescriptionID DESC) AS Recency
+    FROM EquipmentPrescription e
+    JOIN Interaction i ON i.InteractionID = e.InteractionID
+    JOIN Patient p ON p.PatientID = i.PatientID
+    JOIN Office o ON o.OfficeID = p.OfficeID
+    WHERE p.CompanyID = CompanyID AND FIND_IN_SET(p.OfficeID, Offices) AND FIND_IN_SET(e.EquipmentTypeID, EquipmentTypes)
+  ) d
+  WHERE d.InteractionTime BETWEEN StartDate AND EndDate AND (NOT CurrentPrescription OR d.Recency = 1)
+  ORDER BY d.Office, d.OfficeID, d.EquipmentTypeID, d.InteractionTime, d.EquipmentPrescriptionID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetCompanyUsers(IN CompanyID INT)
+BEGIN
+  SELECT u.Username, pp.Title, pp.FirstName AS `First Name`, pp.LastName AS `Last Name`, o.Name AS Office,
+         IF(u.Active, 'Yes', 'No') AS Active
+  FROM UserAccount u
+  JOIN Person pp ON pp.PersonID = u.UserID
+  LEFT JOIN Office o ON o.OfficeID = u.OfficeID
+  WHERE u.CompanyID = CompanyID
+  ORDER BY pp.LastName, pp.FirstName, u.Username;
+END //
+
+-- The company's active patients with a government id and their therapy usage: the days with
+-- usage and the hours in all.
+CREATE OR REPLACE PROCEDURE GetCNAMBillingReport(IN CompanyID INT)
+BEGIN
+  SELECT p.GovernmentID AS `Government ID`, pp.LastName AS `Last Name`, pp.FirstName AS `First Name`,
+         COUNT(CASE WHEN u.UsageMinutes > 0 THEN 1 END) AS `Days Used`,
+         ROUND(COALESCE(SUM(u.UsageMinutes), 0) / 60, 2) AS Hours
+  FROM Patient p
+  JOIN Person pp ON pp.PersonID = p.PatientID
+  LEFT JOIN DailyTherapyUsage u ON u.PatientID = p.PatientID
+  WHERE p.CompanyID = CompanyID AND p.Active AND p.GovernmentID <> ''
+  GROUP BY p.PatientID, p.GovernmentID, pp.LastName, pp.FirstName
+  ORDER BY pp.LastName, pp.FirstName, p.GovernmentID;
+END //
+
+DELIMITER ;
+
+-- A report template; UserName NULL marks a system template every user has.
+CREATE TABLE IF NOT EXISTS ReportTemplate (
+  TemplateID INT NOT NULL PRIMARY KEY,
+  TemplateName VARCHAR(100) NULL,
+  RawTemplateName VARCHAR(100) NULL,
+  UserName VARCHAR(100) NULL,
+  KEY (UserName)
+);
+
+CREATE TABLE IF NOT EXISTS ReportTemplateComponent (
+  TemplateID INT NOT NULL,
+  Component VARCHAR(100) NULL,
+  DateSupported BOOLEAN NOT NULL DEFAULT 0,
+  ComponentOrder INT NOT NULL,
+  SectionType VARCHAR(50) NULL,
+  Type VARCHAR(50) NULL,
+  KEY (TemplateID)
+);
+
+DELIMITER //
+
+CREATE OR REPLACE PROCEDURE GetReportTemplateByID(IN TemplateID INT)
+BEGIN
+  SELECT t.TemplateID, t.TemplateName, t.RawTemplateName FROM ReportTemplate t WHERE t.TemplateID = TemplateID;
+  SELECT c.Component, c.DateSupported, c.ComponentOrder, c.SectionType, c.Type
+  FROM ReportTemplateComponent c
+  WHERE c.TemplateID = TemplateID
+  ORDER BY c.ComponentOrder;
+END //
+
+CREATE OR REPLACE PROCEDURE GetReportTemplatesByUser(IN UserName VARCHAR(100))
+BEGIN
+  SELECT t.TemplateID, t.TemplateName, t.RawTemplateName
+  FROM ReportTemplate t
+  WHERE t.UserName = UserName OR t.UserName IS NULL
+  ORDER BY t.TemplateID;
+END //
+
+CREATE OR REPLACE PROCEDURE IsPatientStuckInAutoTrial(IN PatientID INT)
+BEGIN
+  SELECT p.StuckInAutoTrial FROM Patient p WHERE p.PatientID = PatientID;
+END //
+
+CREATE OR REPLACE PROCEDURE GetCurrentMaskPrescriptionByPatient(IN PatientID INT)
+BEGIN
+  SELECT m.Description
+  FROM MaskPrescription m
+  WHERE m.PatientID = PatientID
+  ORDER BY m.PrescriptionDate DESC, m.MaskPrescriptionID DESC
+  LIMIT 1;
+END //
+
+CREATE OR REPLACE PROCEDURE GetLatestPhoneInComplianceByPatient(IN PatientID INT)
+BEGIN
+  SELECT i.InteractionTime, c.TherapyStartDate
+  FROM PhoneInCompliance c
+  JOIN Interaction i ON i.InteractionID = c.InteractionID
+  WHERE i.PatientID = PatientID
+  ORDER BY i.InteractionTime DESC, c.PhoneInComplianceID DESC
+  LIMIT 1;
+END //
+
+CREATE OR REPLACE PROCEDURE GetLatestComplianceVICByPatient(IN PatientID INT)
+BEGIN
+  SELECT i.InteractionTime, c.StartDateFromDevice
+  FROM ComplianceVIC c
+  JOIN Interaction i ON i.InteractionID = c.InteractionID
+  WHERE i.PatientID = PatientID
+  ORDER BY i.InteractionTime DESC, i.InteractionID DESC
+  LIMIT 1;
+END //
+
+CREATE OR REPLACE PROCEDURE GetLatestComplianceVIC90ByPatient(IN PatientID INT)
+BEGIN
+  SELECT i.InteractionTime, c.StartDate, c.EndDate
+  FROM ComplianceVIC90 c
+  JOIN Interaction i ON i.InteractionID = c.InteractionID
+  WHERE i.PatientID = PatientID
+  ORDER BY i.InteractionTime DESC, i.InteractionID DESC
+  LIMIT 1;
+END //
+
+-- The device of the patient's latest download with sessions between the two UTC times.
+CREATE OR REPLACE PROCEDURE GetLastDeviceModel(IN PatientID INT, IN DateBegin DATETIME, IN DateEnd DATETIME)
+BEGIN
+  SELECT d.DeviceModel, d.DeviceDescription, d.SerialNumber, d.FirmwareVersion
+  FROM TherapyDownload d
+  WHERE d.PatientID = PatientID AND d.FirstSessionTime < DateEnd AND d.LastSessionTime >= DateBegin
+  ORDER BY d.LastSessionTime DESC
+  LIMIT 1;
+END //
+
+CREATE OR REPLACE PROCEDURE GetDeviceByInteraction(IN InteractionID INT)
+BEGIN
+  SELECT d.DeviceModel, d.DeviceDescription, d.SerialNumber, d.FirmwareVersion
+  FROM TherapyDownload d
+  WHERE d.InteractionID = InteractionID;
 END //
 
 DELIMITER ;

@@ -9,5 +9,7 @@ namespace Encore.DAL.Interface
     public interface ITherapyDeviceDataAccess
     {
         DeviceData GetLastDeviceModel(int patientId, DateTime dateBegin, DateTime dateEnd);
+
+        DeviceData GetDeviceByInteraction(int interactionId);
     }
 }

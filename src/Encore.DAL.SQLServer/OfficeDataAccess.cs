@@ -1,6 +1,7 @@
-using System;
+using System.Data;
 using Encore.DAL.Interface;
 using Encore.SqlServer.Contract;
+using Encore.Utilities;
 
 namespace Encore.DAL.SQLServer
 {
@@ -9,9 +10,16 @@ namespace Encore.DAL.SQLServer
     /// </summary>
     public class OfficeDataAccess : DALBase, IOfficeDataAccess
     {
+        /// <summary>
+        /// The office the user works for; 0 when the person is no user.
+        /// </summary>
         public int GetOfficeIdByPersonId(int personId)
         {
-            throw new NotImplementedException();
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetOfficeIdByPersonId"))
+            {
+                command.AddInParameter("@PersonID", SqlDbType.Int, personId);
+                return Utility.GetSafeInt(DBEncore.ExecuteScalar(command));
+            }
         }
     }
 }

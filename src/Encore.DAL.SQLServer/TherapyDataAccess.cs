@@ -12,14 +12,44 @@ namespace Encore.DAL.SQLServer
     /// </summary>
     public class TherapyDataAccess : DALBase, ITherapyDataAccess
     {
+        /// <summary>
+        /// Per patient of the table's PatientId column: the days with usage between the dates, the
+        /// average hours a day and the percent of days whose usage reaches the minimum minutes.
+        /// </summary>
         public DataSet GetCrossPatientStatistics(int companyId, DataTable patientIds, string entityType, DateTime startTime, DateTime endTime, int minutesPerDayToConsiderUsage, bool processAllData)
         {
-            throw new NotImplementedException();
+            var ids = new List<int>();
+            foreach (DataRow row in patientIds.Rows)
+            {
+                ids.Add(Utility.GetSafeInt(row["PatientId"]));
+            }
+
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetCrossPatientStatistics"))
+            {
+                command.AddInParameter("@CompanyID", SqlDbType.Int, companyId);
+                command.AddInParameter("@PatientIDs", SqlDbType.NVarChar, string.Join(",", ids));
+                command.AddInParameter("@StartTime", SqlDbType.DateTime, startTime);
+                command.AddInParameter("@EndTime", SqlDbType.DateTime, endTime);
+                command.AddInParameter("@MinutesPerDay", SqlDbType.Int, minutesPerDayToConsiderUsage);
+                command.AddInParameter("@ProcessAllData", SqlDbType.Bit, processAllData);
+                return DBEncore.GetDataSet(command);
+            }
         }
 
+        /// <summary>
+        /// The phone-in records of the patients taken between the dates, one row per record.
+        /// </summary>
         public DataSet GetCrossPatientPhonedInComplianceStatistics(string userName, int companyId, List<int> patientIds, string entityType, DateTime startTime, DateTime endTime)
         {
-            throw new NotImplementedException();
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetCrossPatientPhonedInComplianceStatistics"))
+            {
+                command.AddInParameter("@UserName", SqlDbType.NVarChar, userName);
+                command.AddInParameter("@CompanyID", SqlDbType.Int, companyId);
+                command.AddInParameter("@PatientIDs", SqlDbType.NVarChar, string.Join(",", patientIds));
+                command.AddInParameter("@StartTime", SqlDbType.DateTime, startTime);
+                command.AddInParameter("@EndTime", SqlDbType.DateTime, endTime);
+                return DBEncore.GetDataSet(command);
+            }
         }
 
         public int GetPatientIDByInteraction(int interactionId)

@@ -5,5 +5,8 @@ namespace Zentevik.Obtedex.TherapyDataContainers
     /// </summary>
     public enum DeviceType
     {
+        CPAP = 1,
+        AutoCPAP = 2,
+        BiLevel = 3
     }
 }

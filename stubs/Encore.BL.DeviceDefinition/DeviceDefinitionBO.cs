@@ -1,5 +1,7 @@
-// Stand-in for the device-definition rules engine's presentation rules.
-using System;
+// Stand-in for the device-definition rules engine's presentation rules: every setting of the
+// prescription is listed, enabled and visible, in each group of the definition; a value is known
+// under the key "<setting id>_<value>".
+using System.Collections.Generic;
 using Encore.DataContainers.Prescription;
 
 namespace Encore.BL.DeviceDefinition.Parser
@@ -10,10 +12,12 @@ namespace Encore.BL.DeviceDefinition.Parser
     public class DeviceDefinitionBO
     {
         private readonly DeviceRxData prescription;
+        private readonly int settingsIndex;
 
         public DeviceDefinitionBO(DeviceRxData prescription, DeviceUIPrescriptionDefinition definition, int settingsIndex, bool forReport)
         {
             this.prescription = prescription;
+            this.settingsIndex = settingsIndex;
             DeviceDefinition = definition;
         }
 
@@ -21,7 +25,28 @@ namespace Encore.BL.DeviceDefinition.Parser
 
         public void RunPresentationRules(bool forEditing)
         {
-            throw new NotImplementedException();
+            IDictionary<string, DeviceRxSetting> settings = prescription.DeviceRxSettings[settingsIndex];
+
+            foreach (DeviceDisplaySettingGroup group in DeviceDefinition.DisplaySettingsGroups.Values)
+            {
+                foreach (KeyValuePair<string, DeviceRxSetting> setting in settings)
+                {
+                    var values = new List<KeyValuePair<string, object>>();
+                    if (setting.Value.CurrentValue != null)
+                    {
+                        values.Add(new KeyValuePair<string, object>(setting.Key + "_" + setting.Value.CurrentValue, setting.Value.CurrentValue));
+                    }
+
+                    group.DisplaySettings.Add(new DeviceDisplaySetting
+                    {
+                        Id = setting.Key,
+                        Enabled = true,
+                        Visible = true,
+                        Values = values,
+                        CurrentValue = setting.Value.CurrentValue
+                    });
+                }
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the performance-check decoder.
-using System;
+// Stand-in for the performance-check decoder: a code's values are its raw bytes as sent; the
+// obfuscated string is not decoded.
+using System.Collections.Generic;
 using Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck;
 
 namespace Encore.BL.Facades
@@ -11,7 +12,12 @@ namespace Encore.BL.Facades
     {
         public static PerformanceCheckBase ParsePerformanceCheckRaw(PerformanceCheckCodeRaw code, int version)
         {
-            throw new NotImplementedException();
+            return new PerformanceCheckBase
+            {
+                CodeNumber = code.CodeNumber,
+                Version = version,
+                Values = new List<byte>(code.RawData)
+            };
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the device-format prescription converter.
-using System;
+// Stand-in for the device-format prescription converter. The device's own prescription format is
+// not read: the prescription in force is taken as the one the device ran, for the patient, timed
+// at the session's end.
 using Encore.DataContainers.Prescription;
 using Zentevik.Obtedex.TherapyDataContainers.PSTD;
 
@@ -10,9 +11,29 @@ namespace Encore.BL.PrescriptionConversion
     /// </summary>
     public static class PrescriptionConverter
     {
+        /// <summary>
+        /// A copy of the prescription in force, or null when there is none.
+        /// </summary>
         public static DeviceRxData ConvertUDFRxToEncoreRx(int patientId, SessionInformation session, DeviceRxData deviceRx, double patientTimeZoneOffset)
         {
-            throw new NotImplementedException();
+            if (deviceRx == null)
+            {
+                return null;
+            }
+
+            return new DeviceRxData
+            {
+                PatientID = patientId,
+                Device = deviceRx.Device,
+                ModelNumber = deviceRx.ModelNumber,
+                CircuitType = deviceRx.CircuitType,
+                InteractionTime = session.EndTime,
+                CreatedByPersonID = deviceRx.CreatedByPersonID,
+                PrescribedByPersonID = deviceRx.PrescribedByPersonID,
+                PrescriptionType = deviceRx.PrescriptionType,
+                RxState = deviceRx.RxState,
+                DeviceRxSettings = deviceRx.DeviceRxSettings
+            };
         }
     }
 }

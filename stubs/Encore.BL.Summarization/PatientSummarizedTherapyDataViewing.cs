@@ -1,8 +1,11 @@
 // Stand-in for the therapy-data summarization engine: builds a view holding the patient, the day
-// range asked for (or the range of the data handed in) and the excluded days. It summarizes nothing.
+// range asked for (or the range of the interaction's download, or of the data handed in) and the
+// excluded days. It summarizes nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Encore.DI;
+using Encore.ReportsManagement.SqlDA;
 using Zentevik.Obtedex.TherapyDataContainers.PSTD;
 
 namespace Encore.BL.Summarization.PTD.View
@@ -26,7 +29,9 @@ namespace Encore.BL.Summarization.PTD.View
 
         public static void View(int patientId, int interactionId, List<DateTime> excludedDays, out PatientSummarizedTherapyDataView view)
         {
-            throw new NotImplementedException();
+            var reportsDA = (IReportsManagementDA)DIContext.GetObject("ReportsManagementDA");
+            Tuple<DateTime, DateTime, bool> download = reportsDA.GetDownloadEndpointsByInteractionId(interactionId);
+            View(patientId, new EncoreDay(download.Item1), new EncoreDay(download.Item2), excludedDays, out view);
         }
 
         public static void View(int patientId, PatientSummarizedTherapyData data, List<DateTime> excludedDays, out PatientSummarizedTherapyDataView view)

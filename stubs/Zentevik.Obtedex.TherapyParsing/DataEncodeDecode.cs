@@ -1,5 +1,5 @@
-// Stand-in for the performance-check decoder.
-using System;
+// Stand-in for the performance-check decoder: the format version is the first raw byte of the
+// first code (0 when there is none).
 using System.Collections.Generic;
 using Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck;
 
@@ -12,7 +12,11 @@ namespace Zentevik.Obtedex.TherapyParsing.Main
     {
         public static int GetPerformanceCheckVersion(List<PerformanceCheckCodeRaw> codes)
         {
-            throw new NotImplementedException();
+            if (codes.Count == 0 || codes[0].RawData.Count == 0)
+            {
+                return 0;
+            }
+            return codes[0].RawData[0];
         }
     }
 }

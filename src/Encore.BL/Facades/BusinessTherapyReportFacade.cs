@@ -1,4 +1,4 @@
-using System;
+using System.Data;
 using System.IO;
 using Encore.SqlServer.Contract;
 
@@ -14,9 +14,20 @@ namespace Encore.BL.Facades
             return new BusinessTherapyReportFacade();
         }
 
+        /// <summary>
+        /// The company's active patients with a government id and their therapy usage (days used,
+        /// hours), as a CSV spreadsheet.
+        /// </summary>
         public MemoryStream GetCNAMBillingReport(int companyId)
         {
-            throw new NotImplementedException();
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetCNAMBillingReport"))
+            {
+                command.AddInParameter("@CompanyID", SqlDbType.Int, companyId);
+                using (DataTable table = DBEncore.GetDataTable(command))
+                {
+                    return CsvSpreadsheet.Write(table);
+                }
+            }
         }
     }
 }

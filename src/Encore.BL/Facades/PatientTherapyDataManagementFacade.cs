@@ -1,5 +1,6 @@
-using System;
+using Encore.DAL.Interface;
 using Encore.DataContainers;
+using Encore.DI;
 using Zentevik.Obtedex.ActiveReports.DataContainers;
 
 namespace Encore.BL.Facades
@@ -9,9 +10,13 @@ namespace Encore.BL.Facades
     /// </summary>
     public static class PatientTherapyDataManagementFacade
     {
+        /// <summary>
+        /// The device of the interaction's therapy data download.
+        /// </summary>
         public static DeviceInfo GetDeviceTypeAndModel(int interactionId)
         {
-            throw new NotImplementedException();
+            var deviceDAO = (ITherapyDeviceDataAccess)DIContext.GetObject("TherapyDeviceDataAccess");
+            return MapDeviceDataToDevice(deviceDAO.GetDeviceByInteraction(interactionId));
         }
 
         public static DeviceInfo MapDeviceDataToDevice(DeviceData deviceData)

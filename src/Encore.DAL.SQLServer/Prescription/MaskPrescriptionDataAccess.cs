@@ -1,6 +1,8 @@
-using System;
+using System.Data;
+using Encore.DataContainers.Inventory;
 using Encore.DataContainers.Prescription;
 using Encore.SqlServer.Contract;
+using Encore.Utilities;
 
 namespace Encore.DAL.SQLServer.Prescription
 {
@@ -9,9 +11,27 @@ namespace Encore.DAL.SQLServer.Prescription
     /// </summary>
     public class MaskPrescriptionDataAccess : DALBase
     {
+        /// <summary>
+        /// The patient's current (latest) mask prescription; null when there is none.
+        /// </summary>
         public MaskPrescriptionData LoadByPatientID(int patientId)
         {
-            throw new NotImplementedException();
+            MaskPrescriptionData mask = null;
+            using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetCurrentMaskPrescriptionByPatient"))
+            {
+                command.AddInParameter("@PatientID", SqlDbType.Int, patientId);
+                using (IDataReader reader = DBEncore.GetDataReader(command))
+                {
+                    if (reader.Read())
+                    {
+                        mask = new MaskPrescriptionData
+                        {
+                            Equipment = new Equipment { Description = Utility.GetSafeString(reader["Description"]) }
+                        };
+                    }
+                }
+            }
+            return mask;
         }
     }
 }
