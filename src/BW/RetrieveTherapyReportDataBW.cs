@@ -219,7 +219,7 @@ namespace Encore.ReportsManagement.BW
             // the same hour on the following day, both in UTC. Example: offset -5, StartOfDayHour
             // 12, day 2020-03-10 gives 2020-03-10 17:00 to 2020-03-11 17:00 UTC, if ToUTCTime
             // subtracts the offset.
-            DateTime dateEnd = Utility.ToUTCTime(reportSettings.SelectionEndDate.AddDays(1), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
+            DateTime dateEnd = Utility.ToUTCTime(reportSettings.SelectionEndDate.Date.AddDays(1), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
 
             DeviceFacade deviceFacade = DeviceFacade.Factory();
             DeviceData latestDeviceTypeData = deviceFacade.GetLastDeviceModel(patientId, dateBegin, dateEnd);
@@ -272,7 +272,7 @@ namespace Encore.ReportsManagement.BW
 
             DateTime startTime = Utility.ToUTCTime(reportSettings.SelectionStartDate, patient.PatientTimeZoneOffset);
             DateTime dateBegin = startTime.AddHours((double)patient.StartOfDayHour);
-            DateTime dateEnd = Utility.ToUTCTime(reportSettings.SelectionEndDate.AddDays(1), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
+            DateTime dateEnd = Utility.ToUTCTime(reportSettings.SelectionEndDate.Date.AddDays(1), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
 
             DeviceFacade deviceFacade = DeviceFacade.Factory();
             DeviceData latestDeviceTypeData = deviceFacade.GetLastDeviceModel(patientId, dateBegin, dateEnd);

@@ -81,11 +81,12 @@ namespace Encore.Utilities
         }
 
         /// <summary>
-        /// The member name with spaces between its words; an undefined value gives its number.
+        /// The member name, its words apart when it starts with a capital ("UnitedStates" gives
+        /// "United States", "cmH2O" stays); an undefined value gives its number.
         /// </summary>
         public static string ConvertEnumToString(Enum value)
         {
-            return Regex.Replace(value.ToString(), "(?<=[a-z])(?=[A-Z])", " ");
+            return Regex.Replace(value.ToString(), "(?<=^[A-Z].*[a-z])(?=[A-Z])", " ");
         }
 
         /// <summary>

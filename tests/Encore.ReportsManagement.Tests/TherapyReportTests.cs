@@ -247,6 +247,7 @@ namespace Encore.ReportsManagement.Tests
             int patientId = NewPatient();
             TestDb.SetSetting((int)EntityHierarchyLevel.Patient, patientId, EntitySettingDefinitions.UnitOfPressure.Id, 2);
             AddDownload(patientId, "W1", new DateTime(2026, 3, 4, 18, 0, 0), new DateTime(2026, 3, 5, 2, 0, 0));
+            AddDownload(patientId, "W2", new DateTime(2026, 3, 5, 20, 0, 0), new DateTime(2026, 3, 6, 2, 0, 0));
             var patient = new Patient { PatientTimeZoneOffset = -5, StartOfDayHour = 12, IsPatientStuckInAutoIQTrial = true };
             var handedIn = new PatientSummarizedTherapyDataView();
 
@@ -257,7 +258,7 @@ namespace Encore.ReportsManagement.Tests
             {
                 Assert.Equal(("W1", "FW-1"), (settings.DeviceData.DeviceModel, settings.DeviceData.DeviceFirmwareVersion));
                 Assert.Equal((March1.AddDays(3), March1.AddDays(4).AddMilliseconds(-1)), (settings.SelectionStartDate, settings.SelectionEndDate));
-                Assert.Equal(("mm Hg", true, false), (settings.UnitOfPressure, settings.IsPatientStuckInAutoTrial, settings.IsOfficeInternational));
+                Assert.Equal(("mmHg", true, false), (settings.UnitOfPressure, settings.IsPatientStuckInAutoTrial, settings.IsOfficeInternational));
             }
             Assert.Equal((patientId, March1.AddDays(3)), (built.View.PatientId, built.View.DataStartDate));
             Assert.Same(handedIn, given.View);
