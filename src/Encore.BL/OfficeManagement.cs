@@ -1,5 +1,6 @@
 using System.Data;
 using Encore.DataContainers;
+using Encore.BL.Facades;
 using Encore.DataContainers.BusinessUnits;
 using Encore.SqlServer.Contract;
 using Encore.Utilities;
@@ -25,12 +26,7 @@ namespace Encore.BL
                     if (reader.Read())
                     {
                         office.Name = Utility.GetSafeString(reader["Name"]);
-                        office.Address.Street1 = Utility.GetSafeString(reader["Address1"]);
-                        office.Address.Street2 = Utility.GetSafeString(reader["Address2"]);
-                        office.Address.City = Utility.GetSafeString(reader["City"]);
-                        office.Address.State = Utility.GetSafeString(reader["State"]);
-                        office.Address.PostalCode = Utility.GetSafeString(reader["PostalCode"]);
-                        office.Address.Country = Utility.GetSafeString(reader["Country"]);
+                        office.Address = AppConfigFacade.ReadAddress(reader);
                     }
                 }
             }

@@ -129,7 +129,7 @@ namespace Encore.BL.Facades
         /// <summary>
         /// The address in the row's Address1 .. Country columns.
         /// </summary>
-        private static AddressData ReadAddress(IDataReader reader)
+        internal static AddressData ReadAddress(IDataReader reader)
         {
             return new AddressData
             {
