@@ -535,18 +535,14 @@ BEGIN
 END //
 
 -- The first and last session of the interaction's download and whether it is suspect; for an
--- interaction with no download, now, now and not suspect.
+-- interaction with no download all three stay null.
 CREATE OR REPLACE PROCEDURE GetDownloadEndPointsByInteractionID(IN InteractionID INT, OUT Suspect BOOLEAN,
                                                                 OUT FirstSessionTime DATETIME, OUT LastSessionTime DATETIME)
 BEGIN
-  DECLARE found INT DEFAULT 0;
-  SELECT COUNT(*), MAX(d.Suspect), MAX(d.FirstSessionTime), MAX(d.LastSessionTime)
-    INTO found, Suspect, FirstSessionTime, LastSessionTime
+  SELECT MAX(d.Suspect), MAX(d.FirstSessionTime), MAX(d.LastSessionTime)
+    INTO Suspect, FirstSessionTime, LastSessionTime
   FROM TherapyDownload d
   WHERE d.InteractionID = InteractionID;
-  IF found = 0 THEN
-    SET Suspect = 0, FirstSessionTime = NOW(), LastSessionTime = FirstSessionTime;
-  END IF;
 END //
 
 DELIMITER ;
@@ -1044,6 +1040,17 @@ CREATE TABLE IF NOT EXISTS ReportTemplateComponent (
   Type VARCHAR(50) NULL,
   KEY (TemplateID)
 );
+
+-- The system templates: one per TemplateTypes member under its id, then the two vent templates.
+INSERT IGNORE INTO ReportTemplate (TemplateID, TemplateName, RawTemplateName, UserName) VALUES
+  (1, 'No Report', 'SystemNoReport', NULL),
+  (2, 'Detailed Report', 'SystemDetailedReport', NULL),
+  (3, 'Trend Report', 'SystemTrendReport', NULL),
+  (4, 'Detailed Report with Histogram', 'SystemDetailedReportWithHistogram', NULL),
+  (5, 'Trend Plus Report', 'SystemTrendPlusReport', NULL),
+  (6, 'Trend Plus Report with Histogram', 'SystemTrendPlusReportWithHistogram', NULL),
+  (7, 'Vent Detailed Report', 'SystemVentDetailedReport', NULL),
+  (8, 'Vent Trend Report', 'SystemVentTrendReport', NULL);
 
 DELIMITER //
 

@@ -5,5 +5,7 @@ namespace Encore.DataContainers
     /// </summary>
     public enum Gender
     {
+        Male = 1,
+        Female = 2
     }
 }

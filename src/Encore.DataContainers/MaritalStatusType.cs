@@ -5,5 +5,9 @@ namespace Encore.DataContainers
     /// </summary>
     public enum MaritalStatusType
     {
+        Single = 1,
+        Married = 2,
+        Divorced = 3,
+        Widowed = 4
     }
 }

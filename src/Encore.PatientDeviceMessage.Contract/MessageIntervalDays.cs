@@ -5,5 +5,8 @@ namespace Encore.PatientDeviceMessage.Contract
     /// </summary>
     public enum MessageIntervalDays
     {
+        Daily = 1,
+        Weekly = 7,
+        Monthly = 30
     }
 }

@@ -5,7 +5,9 @@ namespace Encore.PatientDeviceMessage.Contract
     /// </summary>
     public enum MessageStatus
     {
+        Pending = 0,
         PatientDelete = 1,
-        BatchClear = 2
+        BatchClear = 2,
+        Delivered = 3
     }
 }

@@ -36,6 +36,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(("", "Prescription Central Data Loader"), (interaction.CreatedByFirstName, interaction.CreatedByLastName));
             var prescription = interaction.Prescription;
             Assert.Equal(("Dr. Dora Doc", "Model-1", "CPAP", "Flex"), (prescription.PrescriptionCreatedBy, prescription.PrescribedDevice.DeviceModel, prescription.PrimaryMode, prescription.PrimaryComfort));
+            Assert.Equal(("Manual", "Active"), (prescription.PrescriptionType, prescription.RxState));
             Assert.Equal(("10", Unit(ReportUnit.hPa), true), Row(prescription, "CPAP"));
             Assert.Equal(("20", "min", false), Row(prescription, "RampTime"));
             Assert.Equal(("Heated Tube", null, true), Row(prescription, "HumidificationMode"));
@@ -94,7 +95,7 @@ namespace Encore.ReportsManagement.Tests
             int sent = TestDb.AddInteraction(patientId, InteractionTypes.PatientMessages, time, nurse);
             int cleared = TestDb.AddInteraction(patientId, InteractionTypes.PatientMessagesCleared, time.AddDays(1), nurse);
             TestDb.Exec("INSERT INTO PatientMessageInteraction VALUES (@p0, 0, 1), (@p1, 2, 0)", sent, cleared);
-            TestDb.Exec("INSERT INTO PatientMessage VALUES (@p0, 11, 1, 0, NULL, 1, '2026-05-03', NULL, 2, 0), (@p0, 12, 2, 0, 'Drink water', 0, '2026-05-04', NULL, 0, 0), " +
+            TestDb.Exec("INSERT INTO PatientMessage VALUES (@p0, 11, 1, 0, NULL, 1, '2026-05-03', NULL, 2, 7), (@p0, 12, 2, 0, 'Drink water', 0, '2026-05-04', NULL, 0, 0), " +
                 "(@p0, 13, 2, 1, 'Deleted', 0, '2026-05-05', NULL, 0, 0), (@p0, 14, 3, 0, 'Other kind', 0, '2026-05-06', NULL, 0, 0)", sent);
 
             var messages = Worker.GetPatientMessagesData(sent);
@@ -104,6 +105,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(2, messages.Messages.Count);
             var canned = Assert.IsType<PatientCannedMessage>(messages.Messages[0]);
             Assert.Equal((11, true, 2, new DateTime(2026, 5, 3)), (canned.MessageID, canned.PreemptiveMessage, canned.RecurrenceCount, canned.EffectiveDate));
+            Assert.Equal(("Weekly", "Pending"), (canned.RecurrenceIntervalTranslationKey, messages.DeliveryStatusTranslationKey));
             Assert.Equal("Drink water", Assert.IsType<PatientCustomMessage>(messages.Messages[1]).MessageText);
             Assert.Equal((time.AddDays(1).AddHours(2), "Nurse", DeliveryMedium.BatchCleared), (clear.InteractionTime, clear.CreatedByLastName, clear.DeliveryMedium));
         }
@@ -153,6 +155,7 @@ namespace Encore.ReportsManagement.Tests
             var pcp = patient.PrimaryCarePhysician;
             Assert.Equal(("Practice Group", "Bath", "555-0199"), (pcp.GroupPractice, pcp.Address.City, pcp.ContactMethods.GetValue(ContactMethodType.Work)));
             Assert.Equal(("Clem", "Dream Lab", "Evenings", "Work"), (patient.ClinicianFirstName, patient.SleepLab, patient.BestContactTime, patient.ContactPreference));
+            Assert.Equal(("Female", "Married"), (patient.Gender, patient.MaritalStatus));
             Assert.Equal((5, patientId), (history.TherapyReportSettings.MinimumComplianceHours, history.TherapyReportSettings.View.PatientId));
             Assert.True(history.OtherReportSettings.ShowInsurerInfo && history.OtherReportSettings.ShowPCPInfo);
         }
@@ -213,7 +216,7 @@ namespace Encore.ReportsManagement.Tests
         private static int AddDeviceRx(int patientId, DateTime time, int createdBy, int prescribedBy, params string[] settings)
         {
             int rx = TestDb.AddInteraction(patientId, InteractionTypes.PrescribeDeviceRx, time, createdBy);
-            TestDb.Exec("INSERT INTO DeviceRx VALUES (@p0, 'Dev-1', 'Model-1', 'Mask', @p1, 1, 0)", rx, prescribedBy);
+            TestDb.Exec("INSERT INTO DeviceRx VALUES (@p0, 'Dev-1', 'Model-1', 'Mask', @p1, 2, 2)", rx, prescribedBy);
             foreach (string setting in settings.Concat(new[] { "Mode=CPAP", "ModeAttribute=Flex" }))
             {
                 TestDb.Exec("INSERT INTO DeviceRxSetting VALUES (@p0, @p1, @p2)", rx, setting.Split('=')[0], setting.Split('=')[1]);
@@ -255,7 +258,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("UPDATE Person SET Country = @p1 WHERE PersonID = @p0", patientId, country);
             TestDb.Exec("INSERT INTO Physician (PhysicianID, GroupPractice) VALUES (@p0, 'Practice Group')", pcp);
             TestDb.Exec("INSERT INTO SleepLab VALUES (@p0, 'Dream Lab')", lab);
-            TestDb.Exec("UPDATE Patient SET PCPID = @p1, SleepDrID = @p2, ClinicianID = @p3, SleepLabID = @p4, BestTimeToContact = 'Evenings', PreferredContactMethodID = @p5 WHERE PatientID = @p0",
+            TestDb.Exec("UPDATE Patient SET PCPID = @p1, SleepDrID = @p2, ClinicianID = @p3, SleepLabID = @p4, BestTimeToContact = 'Evenings', PreferredContactMethodID = @p5, GenderID = 2, MaritalStatusID = 2 WHERE PatientID = @p0",
                 patientId, pcp, sleepDoctor, clinician, lab, (int)ContactMethodTypes.Work);
             return patientId;
         }

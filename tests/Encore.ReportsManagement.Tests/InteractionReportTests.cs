@@ -347,7 +347,7 @@ namespace Encore.ReportsManagement.Tests
         }
 
         [Fact]
-        public void GetDownloadEndpointsByInteractionId_ReadsTheDownloadOrGivesNowForNone()
+        public void GetDownloadEndpointsByInteractionId_ReadsTheDownloadOrGivesMinValuesForNone()
         {
             var (patient, clinician) = NewPatient();
             int interaction = TestDb.AddInteraction(patient, InteractionTypes.PerformanceCheck, On, clinician);
@@ -361,9 +361,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(On.AddDays(-30), download.Item1);
             Assert.Equal(On.AddHours(-2), download.Item2);
             Assert.True(download.Item3);
-            Assert.Equal(none.Item1, none.Item2);
-            Assert.InRange(none.Item1, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
-            Assert.False(none.Item3);
+            Assert.Equal((DateTime.MinValue, DateTime.MinValue, false), (none.Item1, none.Item2, none.Item3));
         }
 
         [Fact]

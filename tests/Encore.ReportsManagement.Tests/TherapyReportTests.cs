@@ -48,13 +48,6 @@ namespace Encore.ReportsManagement.Tests
             return interaction;
         }
 
-        private static int AddTemplate(EncoreIdentity user, string rawName)
-        {
-            int id = TestDb.NewId();
-            TestDb.Exec("INSERT INTO ReportTemplate (TemplateID, TemplateName, RawTemplateName, UserName) VALUES (@p0, @p1, @p2, @p3)", id, rawName + " name", rawName, user.Name);
-            return id;
-        }
-
         private static SortedList<DateTime, DataModeSourceSpan> Spans(TherapyModes mode, DeviceDataSource source)
         {
             return new SortedList<DateTime, DataModeSourceSpan>
@@ -67,7 +60,8 @@ namespace Encore.ReportsManagement.Tests
         [Fact]
         public void GetReportTemplateByID_ReadsTheTemplateWithItsComponentsInOrder()
         {
-            int id = AddTemplate(TestDb.SignIn(), "UserDetail");
+            int id = TestDb.NewId();
+            TestDb.Exec("INSERT INTO ReportTemplate (TemplateID, TemplateName, RawTemplateName, UserName) VALUES (@p0, 'UserDetail name', 'UserDetail', @p1)", id, TestDb.SignIn().Name);
             const string component = "INSERT INTO ReportTemplateComponent (TemplateID, Component, DateSupported, ComponentOrder, SectionType, Type) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)";
             TestDb.Exec(component, id, "Usage", true, 2, "Body", "Chart");
             TestDb.Exec(component, id, "Header", false, 1, "Top", "Text");
@@ -89,6 +83,7 @@ namespace Encore.ReportsManagement.Tests
 
             Assert.Equal((4, 6), (worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.Detail), worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.TrendPlus)));
             Assert.Equal((2, 3), (worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail), worker.GetTemplateIDNumber(without, TherapyDataReportType.Trend)));
+            Assert.Equal("Detailed Report", worker.GetReportTemplateByID(worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail)).TemplateName);
         }
 
         [Fact]
@@ -100,14 +95,12 @@ namespace Encore.ReportsManagement.Tests
         }
 
         [Fact]
-        public void HandleVentTemplates_VentilatorDataSwitchesToTheUsersVentTemplates()
+        public void HandleVentTemplates_VentilatorDataSwitchesToTheSystemVentTemplates()
         {
-            var user = TestDb.SignIn();
-            int ventDetail = AddTemplate(user, "SystemVentDetailedReport");
-            int ventTrend = AddTemplate(user, "SystemVentTrendReport");
+            TestDb.SignIn();
 
-            Assert.Equal(ventDetail, worker.HandleVentTemplates(2, Spans(TherapyModes.BiLevelST, 0)));
-            Assert.Equal(ventTrend, worker.HandleVentTemplates(3, Spans(TherapyModes.CPAP, DeviceDataSource.C20AVAPSSysLog)));
+            Assert.Equal(7, worker.HandleVentTemplates(2, Spans(TherapyModes.BiLevelST, 0)));
+            Assert.Equal(8, worker.HandleVentTemplates(3, Spans(TherapyModes.CPAP, DeviceDataSource.C20AVAPSSysLog)));
             Assert.Equal(2, worker.HandleVentTemplates(2, Spans(TherapyModes.CPAP, 0)));
         }
 

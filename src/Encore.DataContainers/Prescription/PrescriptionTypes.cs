@@ -5,6 +5,7 @@ namespace Encore.DataContainers.Prescription
     /// </summary>
     public enum PrescriptionTypes
     {
-        PrescriptionCentralDataLoader = 1
+        PrescriptionCentralDataLoader = 1,
+        Manual = 2
     }
 }

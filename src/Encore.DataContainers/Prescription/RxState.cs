@@ -5,5 +5,8 @@ namespace Encore.DataContainers.Prescription
     /// </summary>
     public enum RxState
     {
+        Pending = 1,
+        Active = 2,
+        Inactive = 3
     }
 }
