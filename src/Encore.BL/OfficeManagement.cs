@@ -17,7 +17,7 @@ namespace Encore.BL
         /// </summary>
         public Office GetOfficeInfo(int officeId)
         {
-            var office = new Office { Id = officeId, Address = new AddressData() };
+            var office = new Office { Address = new AddressData() };
             using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetOfficeByID"))
             {
                 command.AddInParameter("@OfficeID", SqlDbType.Int, officeId);

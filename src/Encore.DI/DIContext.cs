@@ -12,7 +12,7 @@ namespace Encore.DI
     /// </summary>
     public static class DIContext
     {
-        private static readonly Dictionary<string, Func<object>> objects = new Dictionary<string, Func<object>>
+        private static readonly Dictionary<string, Func<object>> _objects = new Dictionary<string, Func<object>>
         {
             { "ReportsManagementDA", () => new ReportsManagementDA() },
             { "TherapyDataAccess", () => new TherapyDataAccess() },
@@ -25,7 +25,7 @@ namespace Encore.DI
 
         public static object GetObject(string name)
         {
-            return objects[name]();
+            return _objects[name]();
         }
     }
 }

@@ -7,7 +7,6 @@ namespace Encore.PatientDeviceMessage.Contract
     /// </summary>
     public class MessageInteraction
     {
-        public int InteractionID { get; set; }
         public int PatientID { get; set; }
         public int CreatedByPersonID { get; set; }
         public DateTime InteractionTime { get; set; }

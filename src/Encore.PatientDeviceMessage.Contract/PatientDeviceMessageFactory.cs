@@ -8,14 +8,14 @@ namespace Encore.PatientDeviceMessage.Contract
     /// </summary>
     public static class PatientDeviceMessageFactory
     {
-        private static readonly Dictionary<Type, Func<object>> objects = new Dictionary<Type, Func<object>>
+        private static readonly Dictionary<Type, Func<object>> _objects = new Dictionary<Type, Func<object>>
         {
             { typeof(IRetrievePatientMessages), () => new RetrievePatientMessages() },
         };
 
         public static T GetObject<T>()
         {
-            return (T)objects[typeof(T)]();
+            return (T)_objects[typeof(T)]();
         }
     }
 }

@@ -60,7 +60,6 @@ namespace Encore.PatientDeviceMessage
 
                     return new MessageInteraction
                     {
-                        InteractionID = Utility.GetSafeInt(reader["InteractionID"]),
                         PatientID = Utility.GetSafeInt(reader["PatientID"]),
                         CreatedByPersonID = Utility.GetSafeInt(reader["CreatedBy"]),
                         InteractionTime = Utility.GetSafeDateTime(reader["InteractionTime"]),

@@ -7,11 +7,11 @@ namespace Encore.SqlServer.Contract
     /// </summary>
     public abstract class DALBase
     {
-        private readonly EncoreDatabase database = new EncoreDatabase();
+        private readonly EncoreDatabase _database = new EncoreDatabase();
 
         protected EncoreDatabase DBEncore
         {
-            get { return database; }
+            get { return _database; }
         }
 
         protected string Username

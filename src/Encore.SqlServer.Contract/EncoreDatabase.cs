@@ -11,7 +11,7 @@ namespace Encore.SqlServer.Contract
     /// </summary>
     public class EncoreDatabase
     {
-        private const string DefaultConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
+        private const string _defaultConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
 
         public ISqlCommandWrapper CreateCommand(string procedureName)
         {
@@ -76,7 +76,7 @@ namespace Encore.SqlServer.Contract
 
         private static MySqlConnection Open(ISqlCommandWrapper command)
         {
-            var connection = new MySqlConnection(Config.GetString("EncoreConnectionString", DefaultConnectionString));
+            var connection = new MySqlConnection(Config.GetString("EncoreConnectionString", _defaultConnectionString));
             connection.Open();
             Command(command).Connection = connection;
             return connection;

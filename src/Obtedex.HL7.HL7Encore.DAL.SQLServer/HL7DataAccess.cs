@@ -28,7 +28,6 @@ namespace Obtedex.HL7.HL7Encore.DAL.SQLServer
 
                     return new HL7Order
                     {
-                        OrderID = Utility.GetSafeInt(reader["OrderID"]),
                         OrderNumber = Utility.GetSafeString(reader["OrderNumber"]),
                         Active = Utility.GetSafeBoolean(reader["Active"]),
                         UnitModeID = Utility.GetSafeInt(reader["UnitModeID"]),

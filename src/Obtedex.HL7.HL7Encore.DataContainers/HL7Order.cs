@@ -7,7 +7,6 @@ namespace Obtedex.HL7.HL7Encore.DataContainers
     /// </summary>
     public class HL7Order
     {
-        public int OrderID { get; set; }
         public string OrderNumber { get; set; }
         public bool Active { get; set; }
         public int UnitModeID { get; set; }

@@ -7,11 +7,11 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers
     /// </summary>
     public class ContactMethodsData
     {
-        private readonly Dictionary<ContactMethodType, string> values = new Dictionary<ContactMethodType, string>();
+        private readonly Dictionary<ContactMethodType, string> _values = new Dictionary<ContactMethodType, string>();
 
         public void SetValue(ContactMethodType type, string value)
         {
-            values[type] = value;
+            _values[type] = value;
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers
         public string GetValue(ContactMethodType type)
         {
             string value;
-            return values.TryGetValue(type, out value) ? value : null;
+            return _values.TryGetValue(type, out value) ? value : null;
         }
     }
 }

@@ -11,13 +11,13 @@ namespace Encore.BL.DeviceDefinition.Parser
     /// </summary>
     public class DeviceDefinitionBO
     {
-        private readonly DeviceRxData prescription;
-        private readonly int settingsIndex;
+        private readonly DeviceRxData _prescription;
+        private readonly int _settingsIndex;
 
         public DeviceDefinitionBO(DeviceRxData prescription, DeviceUIPrescriptionDefinition definition, int settingsIndex, bool forReport)
         {
-            this.prescription = prescription;
-            this.settingsIndex = settingsIndex;
+            _prescription = prescription;
+            _settingsIndex = settingsIndex;
             DeviceDefinition = definition;
         }
 
@@ -25,7 +25,7 @@ namespace Encore.BL.DeviceDefinition.Parser
 
         public void RunPresentationRules(bool forEditing)
         {
-            IDictionary<string, DeviceRxSetting> settings = prescription.DeviceRxSettings[settingsIndex];
+            IDictionary<string, DeviceRxSetting> settings = _prescription.DeviceRxSettings[_settingsIndex];
 
             foreach (DeviceDisplaySettingGroup group in DeviceDefinition.DisplaySettingsGroups.Values)
             {

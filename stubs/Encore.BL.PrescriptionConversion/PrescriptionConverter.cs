@@ -23,7 +23,6 @@ namespace Encore.BL.PrescriptionConversion
 
             return new DeviceRxData
             {
-                PatientID = patientId,
                 Device = deviceRx.Device,
                 ModelNumber = deviceRx.ModelNumber,
                 CircuitType = deviceRx.CircuitType,

@@ -1,5 +1,5 @@
-// Stand-in for the therapy-data summarization engine's waveform loader: it records which day and
-// which source the waveforms were asked for, and loads no waveform samples.
+// Stand-in for the therapy-data summarization engine's waveform loader: it loads no waveform
+// samples, and its callers discard it.
 using Zentevik.Obtedex.TherapyDataContainers.PTD;
 
 namespace Encore.BL.Summarization.PTD.View
@@ -9,27 +9,32 @@ namespace Encore.BL.Summarization.PTD.View
     /// </summary>
     public class WaveFormView
     {
+        /// <summary>
+        /// The waveforms of the given day.
+        /// </summary>
         public WaveFormView(EncoreDay day)
         {
-            Day = day;
         }
 
-        public EncoreDay Day { get; private set; }
-        public int InteractionId { get; private set; }
-        public PatientTherapyDeviceData Source { get; private set; }
-
+        /// <summary>
+        /// Loads the day's waveforms; the stand-in loads none.
+        /// </summary>
         public void GetWaveforms()
         {
         }
 
+        /// <summary>
+        /// Loads the day's waveforms of the interaction; the stand-in loads none.
+        /// </summary>
         public void GetWaveforms(int interactionId)
         {
-            InteractionId = interactionId;
         }
 
+        /// <summary>
+        /// Loads the day's waveforms from the device data; the stand-in loads none.
+        /// </summary>
         public void GetWaveforms(PatientTherapyDeviceData ptd)
         {
-            Source = ptd;
         }
     }
 }

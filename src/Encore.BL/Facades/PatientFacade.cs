@@ -44,7 +44,7 @@ namespace Encore.BL.Facades
                                 Title = Utility.GetSafeString(row["ClinicianTitle"]),
                             }
                         },
-                        SleepLab = new NamedEntity { Id = Utility.GetSafeInt(row["SleepLabID"]), Name = Utility.GetSafeString(row["SleepLabName"]) },
+                        SleepLab = new NamedEntity { Name = Utility.GetSafeString(row["SleepLabName"]) },
                         BestTimeToContact = Utility.GetSafeString(row["BestTimeToContact"]),
                         Gender = (Gender)Utility.GetSafeInt(row["GenderID"]),
                         MaritalStatus = (MaritalStatusType)Utility.GetSafeInt(row["MaritalStatusID"]),

@@ -65,7 +65,6 @@ namespace Encore.DAL.SQLServer.Prescription
                 DataRow row = dataSet.Tables[0].Rows[0];
                 var deviceRx = new DeviceRxData
                 {
-                    PatientID = Utility.GetSafeInt(row["PatientID"]),
                     Device = Utility.GetSafeString(row["Device"]),
                     ModelNumber = Utility.GetSafeString(row["ModelNumber"]),
                     CircuitType = Utility.GetSafeString(row["CircuitType"]),

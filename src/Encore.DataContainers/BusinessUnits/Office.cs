@@ -5,7 +5,6 @@ namespace Encore.DataContainers.BusinessUnits
     /// </summary>
     public class Office
     {
-        public int Id { get; set; }
         public string Name { get; set; }
         public AddressData Address { get; set; }
     }

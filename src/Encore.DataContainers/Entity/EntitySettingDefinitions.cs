@@ -18,7 +18,7 @@ namespace Encore.DataContainers.Entity
         public static readonly SettingDefinition EnableHistogramTable = new SettingDefinition(7, false, EntitySettingDescriptor.PatientGroup);
         public static readonly SettingDefinition PostDownloadAction = new SettingDefinition(8, 0, EntitySettingDescriptor.PatientGroup);
 
-        private static readonly SettingDefinition[] all =
+        private static readonly SettingDefinition[] _all =
         {
             MinHoursPerDay, LeakDisplayed, UnitOfPressure, UnitOfTemperature, PatientStartOfDayHour, UseNHSNumber, EnableHistogramTable, PostDownloadAction
         };
@@ -30,7 +30,7 @@ namespace Encore.DataContainers.Entity
 
         public static IEnumerable<SettingDefinition> GetDefinitionsWithAnyOfTheseDescriptors(IEnumerable<EntitySettingDescriptor> descriptors)
         {
-            return all.Where(d => d.Descriptors.Intersect(descriptors).Any());
+            return _all.Where(d => d.Descriptors.Intersect(descriptors).Any());
         }
     }
 }

@@ -5,7 +5,6 @@ namespace Encore.DataContainers.Inventory
     /// </summary>
     public class Equipment
     {
-        public EquipmentType EquipmentType { get; set; }
         public string Description { get; set; }
     }
 }

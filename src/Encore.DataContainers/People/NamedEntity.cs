@@ -5,7 +5,6 @@ namespace Encore.DataContainers.People
     /// </summary>
     public class NamedEntity
     {
-        public int Id { get; set; }
         public string Name { get; set; }
     }
 }

@@ -7,7 +7,6 @@ namespace Encore.DataContainers.People
     /// </summary>
     public class Patient
     {
-        public Person AssociatedPerson { get; set; }
         public InsurancePolicy FirstPolicy { get; set; }
         public InsurancePolicy SecondPolicy { get; set; }
         public Physician Pcp { get; set; }

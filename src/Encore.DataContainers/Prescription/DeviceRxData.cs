@@ -8,7 +8,6 @@ namespace Encore.DataContainers.Prescription
     /// </summary>
     public class DeviceRxData
     {
-        public int PatientID { get; set; }
         public string Device { get; set; }
         public string ModelNumber { get; set; }
         public string CircuitType { get; set; }

@@ -8,7 +8,6 @@ namespace Encore.DataContainers.Prescription
     /// </summary>
     public class MaskPrescriptionData
     {
-        public DateTime PrescriptionDate { get; set; }
         public Equipment Equipment { get; set; }
     }
 }

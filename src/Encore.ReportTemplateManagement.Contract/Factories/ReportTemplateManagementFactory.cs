@@ -9,14 +9,14 @@ namespace Encore.ReportTemplateManagement.Contract.Factories
     /// </summary>
     public static class ReportTemplateManagementFactory
     {
-        private static readonly Dictionary<Type, Func<object>> objects = new Dictionary<Type, Func<object>>
+        private static readonly Dictionary<Type, Func<object>> _objects = new Dictionary<Type, Func<object>>
         {
             { typeof(IReportTemplateManagement), () => new ReportTemplateManager() },
         };
 
         public static T GetObject<T>()
         {
-            return (T)objects[typeof(T)]();
+            return (T)_objects[typeof(T)]();
         }
     }
 }

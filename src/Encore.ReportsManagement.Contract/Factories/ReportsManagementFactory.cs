@@ -10,7 +10,7 @@ namespace Encore.ReportsManagement.Contract.Factories
     /// </summary>
     public static class ReportsManagementFactory
     {
-        private static readonly Dictionary<Type, Func<object>> workers = new Dictionary<Type, Func<object>>
+        private static readonly Dictionary<Type, Func<object>> _workers = new Dictionary<Type, Func<object>>
         {
             { typeof(IRetrieveInteractionReportData), () => new RetrieveInteractionReportDataBW() },
             { typeof(IRetrieveBusinessReportData), () => new RetrieveBusinessReportsDataBW() },
@@ -19,7 +19,7 @@ namespace Encore.ReportsManagement.Contract.Factories
 
         public static T GetObject<T>()
         {
-            return (T)workers[typeof(T)]();
+            return (T)_workers[typeof(T)]();
         }
     }
 }

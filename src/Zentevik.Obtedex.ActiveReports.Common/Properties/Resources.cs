@@ -8,11 +8,11 @@ namespace Zentevik.Obtedex.ActiveReports.Common.Properties
     /// </summary>
     public static class Resources
     {
-        private static readonly ResourceManager resourceManager = new ResourceManager(typeof(Resources));
+        private static readonly ResourceManager _resourceManager = new ResourceManager(typeof(Resources));
 
         public static ResourceManager ResourceManager
         {
-            get { return resourceManager; }
+            get { return _resourceManager; }
         }
 
         public static CultureInfo Culture { get; set; }

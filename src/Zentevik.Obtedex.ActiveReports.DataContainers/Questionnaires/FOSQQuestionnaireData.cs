@@ -7,7 +7,7 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires
     /// </summary>
     public class FOSQQuestionnaireData : BaseFOSQInteractionData
     {
-        private static readonly Dictionary<string, List<int>> categories = new Dictionary<string, List<int>>
+        private static readonly Dictionary<string, List<int>> _categories = new Dictionary<string, List<int>>
         {
             { "Activity", new List<int> { 2, 7, 9, 10, 11, 14, 22, 30, 29 } },
             { "Vigilance", new List<int> { 3, 4, 5, 6, 8, 12, 17 } },
@@ -18,7 +18,7 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires
 
         public override Dictionary<string, List<int>> Categories
         {
-            get { return categories; }
+            get { return _categories; }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires
     /// </summary>
     public class ShortFOSQQuestionnaireData : BaseFOSQInteractionData
     {
-        private static readonly Dictionary<string, List<int>> categories = new Dictionary<string, List<int>>
+        private static readonly Dictionary<string, List<int>> _categories = new Dictionary<string, List<int>>
         {
             { "Activity", new List<int> { 5, 6, 8 } },
             { "Vigilance", new List<int> { 3, 4, 9 } },
@@ -18,7 +18,7 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires
 
         public override Dictionary<string, List<int>> Categories
         {
-            get { return categories; }
+            get { return _categories; }
         }
     }
 }
