@@ -8,6 +8,9 @@ namespace Encore.Auditor
     /// </summary>
     public class AuditBL : DALBase
     {
+        /// <summary>
+        /// Writes an audit row of the user's action on the patient.
+        /// </summary>
         public static void LogAudit(UserAction action, int companyId, int officeId, int userId, int patientId, string details)
         {
             new AuditBL().Write(action, companyId, officeId, userId, patientId, details);

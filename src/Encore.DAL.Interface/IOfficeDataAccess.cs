@@ -5,6 +5,11 @@ namespace Encore.DAL.Interface
     /// </summary>
     public interface IOfficeDataAccess
     {
+        /// <summary>
+        /// Gets the office the person works for.
+        /// </summary>
+        /// <param name="personId"></param>
+        /// <returns></returns>
         int GetOfficeIdByPersonId(int personId);
     }
 }

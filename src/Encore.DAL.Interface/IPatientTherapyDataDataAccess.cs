@@ -8,6 +8,11 @@ namespace Encore.DAL.Interface
     /// </summary>
     public interface IPatientTherapyDataDataAccess
     {
+        /// <summary>
+        /// Gets the patient's inactive days.
+        /// </summary>
+        /// <param name="patientId"></param>
+        /// <returns></returns>
         IList<DateTime> GetInactiveDaysByPatient(int patientId);
     }
 }

@@ -12,6 +12,9 @@ namespace Encore.DAL.SQLServer
     /// </summary>
     public class PatientTherapyDataDataAccess : DALBase, IPatientTherapyDataDataAccess
     {
+        /// <summary>
+        /// The patient's inactive days.
+        /// </summary>
         public IList<DateTime> GetInactiveDaysByPatient(int patientId)
         {
             var days = new List<DateTime>();

@@ -52,6 +52,9 @@ namespace Encore.DAL.SQLServer
             }
         }
 
+        /// <summary>
+        /// The id of the interaction's patient, 0 when none.
+        /// </summary>
         public int GetPatientIDByInteraction(int interactionId)
         {
             using (ISqlCommandWrapper command = DBEncore.CreateCommand("GetPatientIDByInteraction"))

@@ -23,6 +23,9 @@ namespace Encore.DI
             { "HL7DataAccess", () => new HL7DataAccess() },
         };
 
+        /// <summary>
+        /// A new data access object of the name.
+        /// </summary>
         public static object GetObject(string name)
         {
             return _objects[name]();

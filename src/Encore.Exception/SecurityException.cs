@@ -7,6 +7,9 @@ namespace Encore.Exception
     /// </summary>
     public class SecurityException : System.Exception
     {
+        /// <summary>
+        /// A refusal with the message; its source is the type's full name.
+        /// </summary>
         public SecurityException(string message, Type source)
             : base(message)
         {

@@ -13,6 +13,9 @@ namespace Encore.PatientDeviceMessage.Contract
             { typeof(IRetrievePatientMessages), () => new RetrievePatientMessages() },
         };
 
+        /// <summary>
+        /// A new instance of the class implementing T.
+        /// </summary>
         public static T GetObject<T>()
         {
             return (T)_objects[typeof(T)]();

@@ -13,11 +13,17 @@ namespace Encore.SqlServer.Contract
     {
         private const string _defaultConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
 
+        /// <summary>
+        /// A new call of the stored procedure.
+        /// </summary>
         public ISqlCommandWrapper CreateCommand(string procedureName)
         {
             return new SqlCommandWrapper(procedureName);
         }
 
+        /// <summary>
+        /// Runs the call and returns every result table.
+        /// </summary>
         public DataSet GetDataSet(ISqlCommandWrapper command)
         {
             var dataSet = new DataSet();
@@ -29,6 +35,9 @@ namespace Encore.SqlServer.Contract
             return dataSet;
         }
 
+        /// <summary>
+        /// Runs the call and returns its first result table.
+        /// </summary>
         public DataTable GetDataTable(ISqlCommandWrapper command)
         {
             var dataTable = new DataTable();
@@ -40,12 +49,18 @@ namespace Encore.SqlServer.Contract
             return dataTable;
         }
 
+        /// <summary>
+        /// Runs the call and returns a reader that closes the connection when disposed.
+        /// </summary>
         public IDataReader GetDataReader(ISqlCommandWrapper command)
         {
             Open(command);
             return Command(command).ExecuteReader(CommandBehavior.CloseConnection);
         }
 
+        /// <summary>
+        /// Runs the call and returns the first column of the first row.
+        /// </summary>
         public object ExecuteScalar(ISqlCommandWrapper command)
         {
             using (var connection = Open(command))
@@ -54,6 +69,9 @@ namespace Encore.SqlServer.Contract
             }
         }
 
+        /// <summary>
+        /// Runs the call and returns the number of rows affected.
+        /// </summary>
         public int ExecuteNonQuery(ISqlCommandWrapper command)
         {
             using (var connection = Open(command))

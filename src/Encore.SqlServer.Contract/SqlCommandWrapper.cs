@@ -16,21 +16,33 @@ namespace Encore.SqlServer.Contract
 
         internal MySqlCommand Command { get; private set; }
 
+        /// <summary>
+        /// Adds an input parameter; an enum goes as its number, null as DBNull.
+        /// </summary>
         public void AddInParameter(string name, SqlDbType type, object value)
         {
             Command.Parameters.AddWithValue(name, value is Enum ? Convert.ToInt32(value) : value ?? DBNull.Value);
         }
 
+        /// <summary>
+        /// Adds an output parameter of the matching MySQL type.
+        /// </summary>
         public void AddOutParameter(string name, SqlDbType type)
         {
             Command.Parameters.Add(new MySqlParameter(name, ToMySqlDbType(type)) { Direction = ParameterDirection.Output });
         }
 
+        /// <summary>
+        /// The parameter's value.
+        /// </summary>
         public object GetParameterValue(string name)
         {
             return Command.Parameters[name].Value;
         }
 
+        /// <summary>
+        /// Disposes the command.
+        /// </summary>
         public void Dispose()
         {
             Command.Dispose();

@@ -17,6 +17,9 @@ namespace Encore.Utilities
             return value != null && double.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out number);
         }
 
+        /// <summary>
+        /// The enum value's text, as Utility.ConvertEnumToString gives it.
+        /// </summary>
         public static string ConvertEnumToString(this Enum value)
         {
             return Utility.ConvertEnumToString(value);

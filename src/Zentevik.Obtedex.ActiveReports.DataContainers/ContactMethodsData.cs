@@ -9,6 +9,9 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers
     {
         private readonly Dictionary<ContactMethodType, string> _values = new Dictionary<ContactMethodType, string>();
 
+        /// <summary>
+        /// Sets the value of the contact kind.
+        /// </summary>
         public void SetValue(ContactMethodType type, string value)
         {
             _values[type] = value;

@@ -7,6 +7,9 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers
     /// </summary>
     public class EquipmentInteraction : InteractionData
     {
+        /// <summary>
+        /// Equipment of the type.
+        /// </summary>
         public EquipmentInteraction(EquipmentType equipmentType)
         {
             EquipmentType = equipmentType;

@@ -7,10 +7,16 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers
     /// </summary>
     public class InsurancePlan
     {
+        /// <summary>
+        /// A plan with nothing set.
+        /// </summary>
         public InsurancePlan()
         {
         }
 
+        /// <summary>
+        /// The plan of the provider with its name.
+        /// </summary>
         public InsurancePlan(string providerName, string planName)
         {
             ProviderName = providerName;

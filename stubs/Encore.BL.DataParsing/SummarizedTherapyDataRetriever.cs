@@ -16,6 +16,9 @@ namespace Encore.BL.DataParsing
     /// </summary>
     public static class SummarizedTherapyDataRetriever
     {
+        /// <summary>
+        /// Stand-in: the text file's sessions in the client's time, and their therapy days.
+        /// </summary>
         public static PatientTherapyDeviceData ProcessReferralPatientData(byte[] data, int startOfDayHour, double clientOffset, out PatientSummarizedTherapyData summarizedTherapyData)
         {
             var ptd = new PatientTherapyDeviceData();

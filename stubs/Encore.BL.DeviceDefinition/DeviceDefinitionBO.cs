@@ -14,6 +14,9 @@ namespace Encore.BL.DeviceDefinition.Parser
         private readonly DeviceRxData _prescription;
         private readonly int _settingsIndex;
 
+        /// <summary>
+        /// Stand-in: the rules for the prescription's settings set and the definition.
+        /// </summary>
         public DeviceDefinitionBO(DeviceRxData prescription, DeviceUIPrescriptionDefinition definition, int settingsIndex, bool forReport)
         {
             _prescription = prescription;
@@ -23,6 +26,9 @@ namespace Encore.BL.DeviceDefinition.Parser
 
         public DeviceUIPrescriptionDefinition DeviceDefinition { get; private set; }
 
+        /// <summary>
+        /// Stand-in: lists every setting of the prescription, enabled and visible, in each group.
+        /// </summary>
         public void RunPresentationRules(bool forEditing)
         {
             IDictionary<string, DeviceRxSetting> settings = _prescription.DeviceRxSettings[_settingsIndex];

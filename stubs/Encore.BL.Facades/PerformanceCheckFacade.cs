@@ -10,6 +10,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public static class PerformanceCheckFacade
     {
+        /// <summary>
+        /// Stand-in: the code with its raw bytes as its values.
+        /// </summary>
         public static PerformanceCheckBase ParsePerformanceCheckRaw(PerformanceCheckCodeRaw code, int version)
         {
             return new PerformanceCheckBase

@@ -15,6 +15,9 @@ namespace Encore.BL.Summarization.PTD.View
     /// </summary>
     public static class PatientSummarizedTherapyDataViewing
     {
+        /// <summary>
+        /// Stand-in: a view of the patient over the days from start to end.
+        /// </summary>
         public static void View(int patientId, EncoreDay start, EncoreDay end, List<DateTime> excludedDays, out PatientSummarizedTherapyDataView view)
         {
             view = new PatientSummarizedTherapyDataView
@@ -27,6 +30,9 @@ namespace Encore.BL.Summarization.PTD.View
             };
         }
 
+        /// <summary>
+        /// Stand-in: a view of the patient over the days of the interaction's download.
+        /// </summary>
         public static void View(int patientId, int interactionId, List<DateTime> excludedDays, out PatientSummarizedTherapyDataView view)
         {
             var reportsDA = (IReportsManagementDA)DIContext.GetObject("ReportsManagementDA");
@@ -34,6 +40,9 @@ namespace Encore.BL.Summarization.PTD.View
             View(patientId, new EncoreDay(download.Item1), new EncoreDay(download.Item2), excludedDays, out view);
         }
 
+        /// <summary>
+        /// Stand-in: a view of the patient over the days of the data.
+        /// </summary>
         public static void View(int patientId, PatientSummarizedTherapyData data, List<DateTime> excludedDays, out PatientSummarizedTherapyDataView view)
         {
             DateTime start = data.SummarizedDays.Count > 0 ? data.SummarizedDays.Min() : DateTime.MinValue;

@@ -10,6 +10,9 @@ namespace Zentevik.Obtedex.TherapyParsing.Main
     /// </summary>
     public static class DataEncodeDecode
     {
+        /// <summary>
+        /// Stand-in: the first raw byte of the first code, 0 when there is none.
+        /// </summary>
         public static int GetPerformanceCheckVersion(List<PerformanceCheckCodeRaw> codes)
         {
             if (codes.Count == 0 || codes[0].RawData.Count == 0)

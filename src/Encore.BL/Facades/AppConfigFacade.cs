@@ -17,6 +17,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class AppConfigFacade : DALBase
     {
+        /// <summary>
+        /// A new AppConfigFacade.
+        /// </summary>
         public static AppConfigFacade Factory()
         {
             return new AppConfigFacade();

@@ -15,6 +15,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class BusinessReportFacade : DALBase
     {
+        /// <summary>
+        /// A new BusinessReportFacade.
+        /// </summary>
         public static BusinessReportFacade Factory()
         {
             return new BusinessReportFacade();

@@ -9,6 +9,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class BusinessTherapyReportFacade : DALBase
     {
+        /// <summary>
+        /// A new BusinessTherapyReportFacade.
+        /// </summary>
         public static BusinessTherapyReportFacade Factory()
         {
             return new BusinessTherapyReportFacade();

@@ -12,6 +12,9 @@ namespace Encore.BL.Facades
     /// </summary>
     internal static class CsvSpreadsheet
     {
+        /// <summary>
+        /// The table as a CSV spreadsheet in a new stream.
+        /// </summary>
         public static MemoryStream Write(DataTable table)
         {
             var text = new StringBuilder();

@@ -10,6 +10,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class DeviceFacade
     {
+        /// <summary>
+        /// A new DeviceFacade.
+        /// </summary>
         public static DeviceFacade Factory()
         {
             return new DeviceFacade();

@@ -10,6 +10,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public static class EncoreEntityFacade
     {
+        /// <summary>
+        /// The entity's settings for the definitions, as AppConfigFacade reads them.
+        /// </summary>
         public static EntitySettings GetEntitySettings(IEnumerable<SettingDefinition> definitions, EntityHierarchyLevel level, int entityId, bool useCache)
         {
             return AppConfigFacade.Factory().GetEntitySettings(definitions, level, entityId, useCache);

@@ -13,6 +13,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class PatientFacade : DALBase
     {
+        /// <summary>
+        /// A new PatientFacade.
+        /// </summary>
         public static PatientFacade Factory()
         {
             return new PatientFacade();

@@ -14,11 +14,17 @@ namespace Encore.BL.Facades
     /// </summary>
     public class PatientTherapyDataFacade : DALBase
     {
+        /// <summary>
+        /// A new PatientTherapyDataFacade.
+        /// </summary>
         public static PatientTherapyDataFacade Factory()
         {
             return new PatientTherapyDataFacade();
         }
 
+        /// <summary>
+        /// The patient's inactive days.
+        /// </summary>
         public IList<DateTime> GetInactiveDaysByPatient(int patientId)
         {
             var patientTherapyDataDAO = (IPatientTherapyDataDataAccess)DIContext.GetObject("PatientTherapyDataDataAccess");

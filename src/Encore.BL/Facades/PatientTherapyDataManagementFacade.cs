@@ -19,6 +19,9 @@ namespace Encore.BL.Facades
             return MapDeviceDataToDevice(deviceDAO.GetDeviceByInteraction(interactionId));
         }
 
+        /// <summary>
+        /// The device's name, model, serial number and firmware version as a DeviceInfo.
+        /// </summary>
         public static DeviceInfo MapDeviceDataToDevice(DeviceData deviceData)
         {
             return new DeviceInfo

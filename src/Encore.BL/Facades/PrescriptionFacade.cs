@@ -5,6 +5,9 @@ namespace Encore.BL.Facades
     /// </summary>
     public class PrescriptionFacade
     {
+        /// <summary>
+        /// A new PrescriptionFacade.
+        /// </summary>
         public static PrescriptionFacade Factory()
         {
             return new PrescriptionFacade();

@@ -13,6 +13,9 @@ namespace Encore.BL.Facades
             get { return (EncoreIdentity)Thread.CurrentPrincipal.Identity; }
         }
 
+        /// <summary>
+        /// Whether the thread's user is in the use case's role.
+        /// </summary>
         public static bool IsAuthorized(string useCase)
         {
             return Thread.CurrentPrincipal != null && Thread.CurrentPrincipal.IsInRole(useCase);

@@ -9,6 +9,9 @@ namespace Encore.DataContainers.AppConfig
     /// </summary>
     public class EntitySetting
     {
+        /// <summary>
+        /// The setting of the definition with the value.
+        /// </summary>
         public EntitySetting(SettingDefinition definition, object value)
         {
             Definition = definition;

@@ -12,6 +12,9 @@ namespace Encore.DataContainers.Entity
         /// </summary>
         public class SettingDefinition
         {
+            /// <summary>
+            /// A setting with its id, default value and descriptors.
+            /// </summary>
             public SettingDefinition(short id, object defaultValue, params EntitySettingDescriptor[] descriptors)
             {
                 Id = id;

@@ -23,11 +23,17 @@ namespace Encore.DataContainers.Entity
             MinHoursPerDay, LeakDisplayed, UnitOfPressure, UnitOfTemperature, PatientStartOfDayHour, UseNHSNumber, EnableHistogramTable, PostDownloadAction
         };
 
+        /// <summary>
+        /// The definition alone, as a sequence.
+        /// </summary>
         public static IEnumerable<SettingDefinition> OneAsMany(SettingDefinition definition)
         {
             return new[] { definition };
         }
 
+        /// <summary>
+        /// The definitions that have any of the descriptors.
+        /// </summary>
         public static IEnumerable<SettingDefinition> GetDefinitionsWithAnyOfTheseDescriptors(IEnumerable<EntitySettingDescriptor> descriptors)
         {
             return _all.Where(d => d.Descriptors.Intersect(descriptors).Any());

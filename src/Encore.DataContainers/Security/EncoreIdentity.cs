@@ -7,6 +7,9 @@ namespace Encore.DataContainers.Security
     /// </summary>
     public class EncoreIdentity : IIdentity
     {
+        /// <summary>
+        /// The user with their company, office, person id and countries.
+        /// </summary>
         public EncoreIdentity(string name, int companyId, int officeId, int userId, Country companyCountry, Country officeCountry)
         {
             Name = name;

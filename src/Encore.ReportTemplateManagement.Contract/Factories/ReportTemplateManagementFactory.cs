@@ -14,6 +14,9 @@ namespace Encore.ReportTemplateManagement.Contract.Factories
             { typeof(IReportTemplateManagement), () => new ReportTemplateManager() },
         };
 
+        /// <summary>
+        /// A new instance of the class implementing T.
+        /// </summary>
         public static T GetObject<T>()
         {
             return (T)_objects[typeof(T)]();

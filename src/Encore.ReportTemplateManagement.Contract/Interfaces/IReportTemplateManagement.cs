@@ -8,8 +8,17 @@ namespace Encore.ReportTemplateManagement.Contract.Interfaces
     /// </summary>
     public interface IReportTemplateManagement
     {
+        /// <summary>
+        /// Gets the template with its components.
+        /// </summary>
+        /// <param name="templateId"></param>
+        /// <returns></returns>
         ReportTemplateDC GetTemplateByID(int templateId);
 
+        /// <summary>
+        /// Gets the system templates and the current user's own.
+        /// </summary>
+        /// <returns></returns>
         IList<ReportTemplateDC> GetCurrentUserTemplates();
     }
 }

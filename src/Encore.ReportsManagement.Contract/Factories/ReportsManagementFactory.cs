@@ -17,6 +17,9 @@ namespace Encore.ReportsManagement.Contract.Factories
             { typeof(IRetrieveTherapyReportData), () => new RetrieveTherapyReportDataBW() },
         };
 
+        /// <summary>
+        /// A new worker implementing T.
+        /// </summary>
         public static T GetObject<T>()
         {
             return (T)_workers[typeof(T)]();

@@ -7,6 +7,9 @@ namespace Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient
     /// </summary>
     public class CrossPatientStatistics
     {
+        /// <summary>
+        /// The patient's figures for the report.
+        /// </summary>
         public CrossPatientStatistics(string patientName, string patientId, string governmentId, int totalDays, double averageHoursOfUse,
             double percentCompliant, DateTime patientSetupDate, DateTime? firstActivityDate)
         {

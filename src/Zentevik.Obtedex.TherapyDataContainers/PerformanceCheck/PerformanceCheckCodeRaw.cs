@@ -7,6 +7,9 @@ namespace Zentevik.Obtedex.TherapyDataContainers.PerformanceCheck
     /// </summary>
     public class PerformanceCheckCodeRaw
     {
+        /// <summary>
+        /// A code with its number, sequence number, raw bytes and obfuscated string.
+        /// </summary>
         public PerformanceCheckCodeRaw(byte codeNumber, byte sequenceNumber, List<byte> rawData, string obfuscatedStringData)
         {
             CodeNumber = codeNumber;

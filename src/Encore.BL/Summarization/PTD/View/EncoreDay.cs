@@ -7,6 +7,9 @@ namespace Encore.BL.Summarization.PTD.View
     /// </summary>
     public class EncoreDay
     {
+        /// <summary>
+        /// The therapy day of the date, its time of day dropped.
+        /// </summary>
         public EncoreDay(DateTime date)
         {
             Date = date.Date;
