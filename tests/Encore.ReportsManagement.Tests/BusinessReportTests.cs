@@ -6,7 +6,8 @@ using Encore.DataContainers;
 using Encore.DataContainers.Entity;
 using Encore.DataContainers.Security;
 using Encore.Exception;
-using Encore.ReportsManagement.BW;
+using Encore.ReportsManagement.Contract.Factories;
+using Encore.ReportsManagement.Contract.Interfaces;
 using MySqlConnector;
 using Xunit;
 using Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient;
@@ -15,7 +16,9 @@ namespace Encore.ReportsManagement.Tests
 {
     public class BusinessReportTests
     {
-        private static readonly DateTime Day = new DateTime(2026, 3, 1);
+        private static readonly DateTime _day = new DateTime(2026, 3, 1);
+
+        private readonly IRetrieveBusinessReportData _worker = ReportsManagementFactory.GetObject<IRetrieveBusinessReportData>();
 
         [Fact]
         public void BuildCrossPatientGroups_GroupsByOfficeAndRenamedModeWithUsageFigures()
@@ -24,13 +27,13 @@ namespace Encore.ReportsManagement.Tests
             int officeB = TestDb.AddOffice(user.CompanyId, "Branch");
             int p1 = AddPatient(user, user.OfficeId, "Zed", "AutoBiLevel with Rise Time", 300, 120);
             int p2 = AddPatient(user, officeB, "Bea", "CPAP", 240);
-            AddUsage(p2, Day.AddDays(-5), 600); // before the range
+            AddUsage(p2, _day.AddDays(-5), 600); // before the range
             AddPatient(user, user.OfficeId, "Amy", "AutoBiLevel", 360, 360, 360);
             AddPatient(user, user.OfficeId, "Ned", "ASV with Auto EPAP", 60);
             var settings = CrossSettings(user, user.OfficeId, officeB);
             settings.SortBy = CrossPatientFilters.SortGroup.SortByAHU;
 
-            var offices = new RetrieveBusinessReportsDataBW().BuildCrossPatientGroups(settings);
+            var offices = _worker.BuildCrossPatientGroups(settings);
 
             Assert.Equal(new[] { "Office " + user.CompanyId, "Branch" }, offices.Select(o => o.OfficeName));
             Assert.Equal(new[] { "ASV", "AutoBiLevel" }, offices[0].CrossPatientGroup.Select(g => g.GroupTitleValue));
@@ -58,7 +61,6 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("UPDATE Patient SET ClinicianID = @p0 WHERE PatientID IN (@p1, @p2)", clinician, good, gone);
             TestDb.Exec("UPDATE Patient SET Active = 0 WHERE PatientID = @p0", gone);
             TestDb.Exec("INSERT INTO InsurancePolicy (PatientID, PolicyOrder, ProviderID) VALUES (@p0, 2, @p1)", low, clinician);
-            var worker = new RetrieveBusinessReportsDataBW();
             Func<Action<CrossPatientReportSettings>, string[]> names = change =>
             {
                 var settings = CrossSettings(user, user.OfficeId);
@@ -66,7 +68,7 @@ namespace Encore.ReportsManagement.Tests
                 settings.SortBy = CrossPatientFilters.SortGroup.SortByName;
                 settings.IncludeDeletedPatients = 1;
                 change(settings);
-                return worker.BuildCrossPatientGroups(settings).SelectMany(o => o.CrossPatientGroup)
+                return _worker.BuildCrossPatientGroups(settings).SelectMany(o => o.CrossPatientGroup)
                     .SelectMany(g => g.PatientStatistics).Select(s => s.PatientName).ToArray();
             };
 
@@ -87,15 +89,15 @@ namespace Encore.ReportsManagement.Tests
             int adams = TestDb.AddPatient(user.CompanyId, user.OfficeId, "Ann", "Adams");
             int brown = TestDb.AddPatient(user.CompanyId, officeB, "Bob", "Brown");
             int clark = TestDb.AddPatient(user.CompanyId, user.OfficeId, "Cy", "Clark");
-            AddPhoneIn(adams, Day.AddDays(10), Day, 60, 70, 8);
-            AddPhoneIn(adams, Day.AddDays(-20), Day.AddDays(-30), 10, 10, 1); // before the range
-            AddPhoneIn(brown, Day.AddDays(2), Day, 8, 8, 2);
-            AddPhoneIn(clark, Day.AddDays(1).AddHours(9), Day.AddDays(1), 5, 6, 3);
+            AddPhoneIn(adams, _day.AddDays(10), _day, 60, 70, 8);
+            AddPhoneIn(adams, _day.AddDays(-20), _day.AddDays(-30), 10, 10, 1); // before the range
+            AddPhoneIn(brown, _day.AddDays(2), _day, 8, 8, 2);
+            AddPhoneIn(clark, _day.AddDays(1).AddHours(9), _day.AddDays(1), 5, 6, 3);
             var settings = CrossSettings(user, user.OfficeId, officeB);
             settings.GroupBy = CrossPatientFilters.ReportGroup.NoGroups;
             settings.SortBy = CrossPatientFilters.SortGroup.SortByName;
 
-            var offices = new RetrieveBusinessReportsDataBW().BuildCrossPatientPhonedInGroups(settings);
+            var offices = _worker.BuildCrossPatientPhonedInGroups(settings);
 
             Assert.Equal(new[] { user.OfficeId, officeB }, offices.Keys.OrderBy(k => k));
             var group = offices[user.OfficeId].CrossPatientPhonedInGroup[string.Empty];
@@ -107,7 +109,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(6, record.AverageComplianceHours, 3);
             Assert.Equal(7, record.AverageBlowerHours, 3);
             Assert.Equal(80, record.PercentCompliant, 3);
-            Assert.Equal(Day.AddDays(10), record.PhonedInComplianceData.InteractionTime);
+            Assert.Equal(_day.AddDays(10), record.PhonedInComplianceData.InteractionTime);
             var sameDay = Assert.Single(group.PatientStatistics[clark]);
             Assert.Equal(1, sameDay.TotalDays);
             Assert.Equal(100, sameDay.PercentCompliant, 3);
@@ -129,7 +131,7 @@ namespace Encore.ReportsManagement.Tests
             int interaction = AddMask(due, DateTime.Today.AddDays(-10), "Nasal pillows");
             AddMask(noPeriod, DateTime.Today, "Full face");
 
-            var detail = Assert.Single(new RetrieveBusinessReportsDataBW().GetMaskReplacementData().Details);
+            var detail = Assert.Single(_worker.GetMaskReplacementData().Details);
 
             Assert.Equal(80, detail.DaysToExpire);
             Assert.Equal(DateTime.Today.AddDays(-10), detail.LastMaskPrescriptionDate);
@@ -150,25 +152,25 @@ namespace Encore.ReportsManagement.Tests
             int patientId = TestDb.AddPatient(user.CompanyId, user.OfficeId, "Dee", "Demo");
             int sleepLab = TestDb.NewId();
             TestDb.Exec("INSERT INTO SleepLab VALUES (@p0, 'Night Lab')", sleepLab);
-            TestDb.Exec("UPDATE Patient SET GovernmentID = 'G-1', SetupDate = @p1, SleepLabID = @p2 WHERE PatientID = @p0", patientId, Day, sleepLab);
-            AddMask(patientId, Day.AddDays(2), "Nasal");
-            AddEquipment(patientId, Day.AddDays(3), EquipmentType.Humidifier, "Warm", null);
-            int download = AddDownload(patientId, "CPAP", Day.AddDays(4));
+            TestDb.Exec("UPDATE Patient SET GovernmentID = 'G-1', SetupDate = @p1, SleepLabID = @p2 WHERE PatientID = @p0", patientId, _day, sleepLab);
+            AddMask(patientId, _day.AddDays(2), "Nasal");
+            AddEquipment(patientId, _day.AddDays(3), EquipmentType.Humidifier, "Warm", null);
+            int download = AddDownload(patientId, "CPAP", _day.AddDays(4));
 
-            var patient = Assert.Single(new RetrieveBusinessReportsDataBW().GetFullPatientDemographics());
+            var patient = Assert.Single(_worker.GetFullPatientDemographics());
 
             Assert.Equal("UUID-" + patientId, patient.FacilityPatientID);
             Assert.Equal("Dee", patient.FirstName);
             Assert.Equal("G-1", patient.PatientReference);
-            Assert.Equal(Day, patient.SetupDate);
+            Assert.Equal(_day, patient.SetupDate);
             Assert.Equal("Office " + user.CompanyId, patient.Office.FacilityName);
             Assert.Equal("Night Lab", patient.SleepLab);
             Assert.Equal("CPAP", patient.CurrentTherapyMode);
             Assert.Equal("Device " + download, patient.CurrentDeviceName);
             Assert.Equal("Nasal", patient.CurrentMaskDescription);
             Assert.Equal("Warm", patient.CurrentHumidifierDescription);
-            Assert.Equal(Day.AddDays(3), patient.CurrentHumidifierRxDate);
-            Assert.Equal(Day.AddDays(4), patient.LastComplianceDate);
+            Assert.Equal(_day.AddDays(3), patient.CurrentHumidifierRxDate);
+            Assert.Equal(_day.AddDays(4), patient.LastComplianceDate);
         }
 
         [Fact]
@@ -179,18 +181,17 @@ namespace Encore.ReportsManagement.Tests
             int pa = TestDb.AddPatient(user.CompanyId, user.OfficeId);
             int pb = TestDb.AddPatient(user.CompanyId, officeB);
             TestDb.Exec("UPDATE Patient SET GovernmentID = 'NHS-1' WHERE PatientID = @p0", pa);
-            AddEquipment(pa, Day, EquipmentType.Mask, "Mask M", "S1");
-            AddEquipment(pa, Day.AddDays(1), EquipmentType.Mask, "Mask, N", "S2");
-            AddEquipment(pa, Day.AddDays(1), EquipmentType.Humidifier, "Hum", "S3");
-            AddEquipment(pb, Day.AddDays(2), EquipmentType.Mask, "Mask Q", "S4");
-            AddEquipment(pb, Day.AddDays(40), EquipmentType.Mask, "Later", "S5");
-            var worker = new RetrieveBusinessReportsDataBW();
+            AddEquipment(pa, _day, EquipmentType.Mask, "Mask M", "S1");
+            AddEquipment(pa, _day.AddDays(1), EquipmentType.Mask, "Mask, N", "S2");
+            AddEquipment(pa, _day.AddDays(1), EquipmentType.Humidifier, "Hum", "S3");
+            AddEquipment(pb, _day.AddDays(2), EquipmentType.Mask, "Mask Q", "S4");
+            AddEquipment(pb, _day.AddDays(40), EquipmentType.Mask, "Later", "S5");
             var offices = new List<int> { user.OfficeId, officeB };
             var masks = new List<EquipmentType> { EquipmentType.Mask };
             string office = "Office " + user.CompanyId;
 
-            var all = Lines(worker.GetDispensingReportDetails("1.0", Day, Day.AddDays(10), offices, masks, false, false));
-            var current = Lines(worker.GetDispensingReportDetails("1.0", Day, Day.AddDays(10), offices, masks, true, true));
+            var all = Lines(_worker.GetDispensingReportDetails("1.0", _day, _day.AddDays(10), offices, masks, false, false));
+            var current = Lines(_worker.GetDispensingReportDetails("1.0", _day, _day.AddDays(10), offices, masks, true, true));
 
             Assert.Equal(new[]
             {
@@ -212,7 +213,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("INSERT INTO UserAccount VALUES (@p0, @p1, @p2, 'other', 1)", TestDb.AddPerson("Oz", "Other"), TestDb.NewId(), user.OfficeId);
             string office = "Office " + user.CompanyId;
 
-            var lines = Lines(new RetrieveBusinessReportsDataBW().GetCompanyUserReportDetails("1.0"));
+            var lines = Lines(_worker.GetCompanyUserReportDetails("1.0"));
 
             Assert.Equal(new[]
             {
@@ -233,7 +234,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("UPDATE Patient SET GovernmentID = 'FR-1' WHERE PatientID IN (@p0, @p1)", billed, inactive);
             TestDb.Exec("UPDATE Patient SET Active = 0 WHERE PatientID = @p0", inactive);
 
-            var lines = Lines(new RetrieveBusinessReportsDataBW().GetCNAMBillingReport(user.CompanyId));
+            var lines = Lines(_worker.GetCNAMBillingReport(user.CompanyId));
 
             Assert.Equal(new[] { "Government ID,Last Name,First Name,Days Used,Hours", "FR-1,Ient,Jean,2,7.50" }, lines);
             Assert.Equal(1, AuditRows(user));
@@ -243,11 +244,10 @@ namespace Encore.ReportsManagement.Tests
         public void Spreadsheets_WithoutTheRole_ThrowAndWriteNoAudit()
         {
             var user = SignInUser();
-            var worker = new RetrieveBusinessReportsDataBW();
 
-            Assert.Throws<SecurityException>(() => worker.GetDispensingReportDetails("1.0", Day, Day, new List<int> { user.OfficeId }, new List<EquipmentType> { EquipmentType.Mask }, false, false));
-            Assert.Throws<SecurityException>(() => worker.GetCompanyUserReportDetails("1.0"));
-            Assert.Throws<SecurityException>(() => worker.GetCNAMBillingReport(user.CompanyId));
+            Assert.Throws<SecurityException>(() => _worker.GetDispensingReportDetails("1.0", _day, _day, new List<int> { user.OfficeId }, new List<EquipmentType> { EquipmentType.Mask }, false, false));
+            Assert.Throws<SecurityException>(() => _worker.GetCompanyUserReportDetails("1.0"));
+            Assert.Throws<SecurityException>(() => _worker.GetCNAMBillingReport(user.CompanyId));
             Assert.Equal(0, AuditRows(user));
         }
 
@@ -270,25 +270,25 @@ namespace Encore.ReportsManagement.Tests
                 CompanyID = user.CompanyId,
                 Offices = offices.ToList(),
                 GroupBy = CrossPatientFilters.ReportGroup.DeviceMode,
-                StartTime = Day,
-                EndTime = Day.AddDays(30)
+                StartTime = _day,
+                EndTime = _day.AddDays(30)
             };
         }
 
         /// <summary>
         /// A patient named "Ient, firstName" with a download in the mode (when given) and the
-        /// minutes of use on the days from Day on.
+        /// minutes of use on the days from _day on.
         /// </summary>
         private static int AddPatient(EncoreIdentity user, int officeId, string firstName, string mode, params int[] minutes)
         {
             int patientId = TestDb.AddPatient(user.CompanyId, officeId, firstName);
             if (mode != null)
             {
-                AddDownload(patientId, mode, Day);
+                AddDownload(patientId, mode, _day);
             }
             for (int i = 0; i < minutes.Length; i++)
             {
-                AddUsage(patientId, Day.AddDays(i), minutes[i]);
+                AddUsage(patientId, _day.AddDays(i), minutes[i]);
             }
             return patientId;
         }
@@ -337,7 +337,7 @@ namespace Encore.ReportsManagement.Tests
         /// </summary>
         private static int AuditRows(EncoreIdentity user)
         {
-            using (var connection = new MySqlConnection("Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo"))
+            using (var connection = new MySqlConnection(TestDb.ConnectionString))
             using (var command = new MySqlCommand("SELECT COUNT(*) FROM AuditLog WHERE CompanyID = @c AND OfficeID = @o AND UserID = @u", connection))
             {
                 command.Parameters.AddWithValue("@c", user.CompanyId);

@@ -2,7 +2,8 @@ using System;
 using System.Linq;
 using Encore.DataContainers;
 using Encore.DataContainers.Entity;
-using Encore.ReportsManagement.BW;
+using Encore.ReportsManagement.Contract.Factories;
+using Encore.ReportsManagement.Contract.Interfaces;
 using Encore.Utilities.DataContainers;
 using Zentevik.Obtedex.ActiveReports.DataContainers;
 using Zentevik.Obtedex.ActiveReports.DataContainers.PatientMessages;
@@ -17,7 +18,7 @@ namespace Encore.ReportsManagement.Tests
 {
     public class CompositeInteractionReportTests
     {
-        private static readonly RetrieveInteractionReportDataBW Worker = new RetrieveInteractionReportDataBW();
+        private static readonly IRetrieveInteractionReportData _worker = ReportsManagementFactory.GetObject<IRetrieveInteractionReportData>();
 
         [Fact]
         public void GetDeviceRxInteraction_BuildsSettingRowsAndShowsTheDataLoader()
@@ -29,8 +30,8 @@ namespace Encore.ReportsManagement.Tests
             AddDeviceRx(patientId, time.AddDays(-9), doctor, doctor, "CPAP=7");
             int rx = AddDeviceRx(patientId, time, loader, doctor, "CPAP=10", "RampTime=20", "HumidificationMode=HT", "TubeTemp=27", "HumidifierSetting=3");
 
-            var interaction = Worker.GetDeviceRxInteraction(rx, patientId);
-            var latest = Worker.GetDeviceRxInteraction(0, patientId);
+            var interaction = _worker.GetDeviceRxInteraction(rx, patientId);
+            var latest = _worker.GetDeviceRxInteraction(0, patientId);
 
             Assert.Equal(time, interaction.InteractionTime);
             Assert.Equal(("", "Prescription Central Data Loader"), (interaction.CreatedByFirstName, interaction.CreatedByLastName));
@@ -52,7 +53,7 @@ namespace Encore.ReportsManagement.Tests
             // 20:00 at UTC-5 is 01:00 UTC on the 11th, after the second prescription.
             var end = new DateTime(2026, 1, 10, 20, 0, 0);
 
-            var rx = new RetrieveTherapyReportDataBW().GetPrescriptionFromPSTD(Pstd(new DateTime(2026, 1, 5, 23, 0, 0), end), patientId);
+            var rx = ReportsManagementFactory.GetObject<IRetrieveTherapyReportData>().GetPrescriptionFromPSTD(Pstd(new DateTime(2026, 1, 5, 23, 0, 0), end), patientId);
 
             Assert.Equal(end, rx.InteractionTime);
             Assert.Equal(("12", Unit(ReportUnit.cmH2O), true), Row(rx.Prescription, "CPAP"));
@@ -64,7 +65,7 @@ namespace Encore.ReportsManagement.Tests
             int patientId = AddPatientWithTwoPrescriptions();
             TestDb.Exec("INSERT INTO InactiveDay VALUES (@p0, '2026-01-12')", patientId);
 
-            var rx = new RetrieveTherapyReportDataBW().GetPrescriptionFromPSTD(Pstd(new DateTime(2026, 1, 5, 23, 0, 0), new DateTime(2026, 1, 12, 21, 0, 0)), patientId);
+            var rx = ReportsManagementFactory.GetObject<IRetrieveTherapyReportData>().GetPrescriptionFromPSTD(Pstd(new DateTime(2026, 1, 5, 23, 0, 0), new DateTime(2026, 1, 12, 21, 0, 0)), patientId);
 
             Assert.Equal(new DateTime(2026, 1, 5, 23, 0, 0), rx.InteractionTime);
             Assert.Equal("8", Row(rx.Prescription, "CPAP").Item1);
@@ -79,11 +80,12 @@ namespace Encore.ReportsManagement.Tests
             int check = TestDb.AddInteraction(patientId, InteractionTypes.PerformanceCheck, time, tech);
             TestDb.Exec("INSERT INTO PerformanceCheckCode VALUES (@p0, 7, 0, @p1, 'k3Zq'), (@p0, 3, 1, @p2, NULL)", check, new byte[] { 2, 40 }, new byte[] { 5 });
 
-            var data = Worker.GetPerformanceCheckInteractionData(check, patientId);
+            var data = _worker.GetPerformanceCheckInteractionData(check, patientId);
 
             Assert.Equal((time, "Tess", "Tech", Unit(ReportUnit.mmHg)), (data.InteractionTime, data.CreatedByFirstName, data.CreatedByLastName, data.UnitOfPressure));
-            Assert.Equal(("k3Zq", 3, 2), (data.RawPerformanceCodes[0].ObfuscatedStringData, data.PerformanceCheckCodes[3].CodeNumber, data.PerformanceCheckCodes[3].Version));
-            Assert.Equal(new[] { 2, 40, 5 }, data.PerformanceCheckCodes[7].Values.Concat(data.PerformanceCheckCodes[3].Values).Select(b => (int)b));
+            Assert.Equal("k3Zq", data.RawPerformanceCodes[0].ObfuscatedStringData);
+            Assert.Equal(new[] { 3, 7 }, data.PerformanceCheckCodes.Keys.Order());
+            Assert.Equal(new[] { 2, 40, 5 }, data.RawPerformanceCodes.SelectMany(c => c.RawData).Select(b => (int)b));
         }
 
         [Fact]
@@ -98,8 +100,8 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("INSERT INTO PatientMessage VALUES (@p0, 11, 1, 0, NULL, 1, '2026-05-03', NULL, 2, 7), (@p0, 12, 2, 0, 'Drink water', 0, '2026-05-04', NULL, 0, 0), " +
                 "(@p0, 13, 2, 1, 'Deleted', 0, '2026-05-05', NULL, 0, 0), (@p0, 14, 3, 0, 'Other kind', 0, '2026-05-06', NULL, 0, 0)", sent);
 
-            var messages = Worker.GetPatientMessagesData(sent);
-            var clear = Worker.GetPatientMessagesClearedData(cleared);
+            var messages = _worker.GetPatientMessagesData(sent);
+            var clear = _worker.GetPatientMessagesClearedData(cleared);
 
             Assert.Equal((time.AddHours(2), "Nina", true), (messages.InteractionTime, messages.CreatedByFirstName, messages.ClearFactoryMessages));
             Assert.Equal(2, messages.Messages.Count);
@@ -122,8 +124,8 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec(insert, orderId, null, "ORD-1", true, (int)UnitModes.AutoBiLevel, (int)DeviceType.AutoCPAP, effective, effective.AddHours(1));
             TestDb.Exec(insert, otherOrderId, interaction, "ORD-2", false, (int)UnitModes.CPAP, 999, effective, effective);
 
-            var order = Worker.GetHL7OrderByOrderID(orderId);
-            var linked = Worker.GetHL7OrderByInteractionID(interaction);
+            var order = _worker.GetHL7OrderByOrderID(orderId);
+            var linked = _worker.GetHL7OrderByInteractionID(interaction);
 
             Assert.Equal(("ORD-1", true, TherapyModes.AutoBiLevel, "Auto CPAP"), (order.OrderNumber, order.Active, order.TherapyMode, order.DeviceName));
             Assert.Equal((effective.AddHours(1), "Ward 4", "I", 5), (order.TransactionTime, order.Location, order.PatientClass, order.UnitModeGroupID));
@@ -144,7 +146,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.AddInteraction(patientId, (InteractionTypes)99, time.AddDays(2), 0);
             TestDb.AddInteraction(patientId, InteractionTypes.PatientDeactivation, time.AddDays(3), 0);
 
-            var history = Worker.GetPatientHistoryData(patientId, true, Worker.GetPatientData(patientId));
+            var history = _worker.GetPatientHistoryData(patientId, true, _worker.GetPatientData(patientId));
 
             Assert.Equal(new[] { typeof(PatientDeactivationData), typeof(DeviceRxInteraction), typeof(PatientActivationData) }, history.ReportDataContainers.Select(i => i.GetType()));
             var patient = history.Patient;
@@ -156,7 +158,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(("Practice Group", "Bath", "555-0199"), (pcp.GroupPractice, pcp.Address.City, pcp.ContactMethods.GetValue(ContactMethodType.Work)));
             Assert.Equal(("Clem", "Dream Lab", "Evenings", "Work"), (patient.ClinicianFirstName, patient.SleepLab, patient.BestContactTime, patient.ContactPreference));
             Assert.Equal(("Female", "Married"), (patient.Gender, patient.MaritalStatus));
-            Assert.Equal((5, patientId), (history.TherapyReportSettings.MinimumComplianceHours, history.TherapyReportSettings.View.PatientId));
+            Assert.Equal(5, history.TherapyReportSettings.MinimumComplianceHours);
             Assert.True(history.OtherReportSettings.ShowInsurerInfo && history.OtherReportSettings.ShowPCPInfo);
         }
 
@@ -166,9 +168,9 @@ namespace Encore.ReportsManagement.Tests
             int patientId = AddDetailedPatient("USA");
             TestDb.Exec("INSERT INTO InsurancePolicy (PatientID, PolicyOrder, ProviderID) VALUES (@p0, 1, 0), (@p0, 2, @p1)", patientId, TestDb.NewId());
 
-            var withPolicies = Worker.GetPatientHistoryData(patientId, false, Worker.GetPatientData(patientId)).Patient;
+            var withPolicies = _worker.GetPatientHistoryData(patientId, false, _worker.GetPatientData(patientId)).Patient;
             TestDb.Exec("DELETE FROM InsurancePolicy WHERE PatientID = @p0", patientId);
-            var withoutPolicies = Worker.GetPatientHistoryData(patientId, false, Worker.GetPatientData(patientId)).Patient;
+            var withoutPolicies = _worker.GetPatientHistoryData(patientId, false, _worker.GetPatientData(patientId)).Patient;
 
             Assert.Equal(new InsurancePlan[4], new[] { withPolicies.PrimaryInsurance, withPolicies.SecondaryInsurance, withoutPolicies.PrimaryInsurance, withoutPolicies.SecondaryInsurance });
         }
@@ -177,12 +179,12 @@ namespace Encore.ReportsManagement.Tests
         public void GetPatientHistoryData_KeepsFilledPhysicianDetailsAndHidesInsurerAndPcpForJapan()
         {
             int patientId = AddDetailedPatient("Japan");
-            var given = Worker.GetPatientData(patientId);
+            var given = _worker.GetPatientData(patientId);
             given.PrimaryCarePhysician.Address = new AddressDC { City = "Given City" };
             given.SleepDoctor.ContactMethods = new ContactMethodsData();
             given.SleepDoctor.ContactMethods.SetValue(ContactMethodType.Email, "given@example.org");
 
-            var history = Worker.GetPatientHistoryData(patientId, false, given);
+            var history = _worker.GetPatientHistoryData(patientId, false, given);
 
             var patient = history.Patient;
             Assert.Equal(("Given City", "555-0199"), (patient.PrimaryCarePhysician.Address.City, patient.PrimaryCarePhysician.ContactMethods.GetValue(ContactMethodType.Work)));

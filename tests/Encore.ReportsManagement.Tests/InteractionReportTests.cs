@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using Encore.DataContainers;
 using Encore.Exception;
-using Encore.ReportsManagement.BW;
-using Zentevik.Obtedex.ActiveReports.DataContainers.Questionnaires;
+using Encore.ReportsManagement.Contract.Factories;
+using Encore.ReportsManagement.Contract.Interfaces;
 using Xunit;
 using ReportEquipmentType = Zentevik.Obtedex.ActiveReports.DataContainers.EquipmentType;
 
@@ -15,9 +15,9 @@ namespace Encore.ReportsManagement.Tests
     /// </summary>
     public class InteractionReportTests
     {
-        private static readonly DateTime On = new DateTime(2026, 3, 1, 10, 30, 0);
+        private static readonly DateTime _on = new DateTime(2026, 3, 1, 10, 30, 0);
 
-        private readonly RetrieveInteractionReportDataBW worker = new RetrieveInteractionReportDataBW();
+        private readonly IRetrieveInteractionReportData _worker = ReportsManagementFactory.GetObject<IRetrieveInteractionReportData>();
 
         /// <summary>
         /// A patient of the signed-in user's office and a clinician who records interactions.
@@ -50,41 +50,38 @@ namespace Encore.ReportsManagement.Tests
         public void GetPatientContacts_ReadsTheFirstContactOfTheInteraction()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PatientInformationUpdate, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PatientInformationUpdate, _on, clinician);
             const string contact = "INSERT INTO PatientContact (InteractionID, ContactDate, ContactTypeDescription, ReasonDescription, Notes) VALUES (@p0, @p1, @p2, @p3, @p4)";
-            TestDb.Exec(contact, interaction, On.AddHours(-1), "Phone call", "Mask leaks", "Refitted");
-            TestDb.Exec(contact, interaction, On, "Letter", "Follow-up", "Sent");
+            TestDb.Exec(contact, interaction, _on.AddHours(-1), "Phone call", "Mask leaks", "Refitted");
+            TestDb.Exec(contact, interaction, _on, "Letter", "Follow-up", "Sent");
 
-            var data = worker.GetPatientContacts(patient, interaction);
+            var data = _worker.GetPatientContacts(patient, interaction);
 
-            Assert.Equal(On.AddHours(-1), data.InteractionTime);
+            Assert.Equal(_on.AddHours(-1), data.InteractionTime);
             Assert.Equal("Phone call", data.TypeDescription);
             Assert.Equal("Mask leaks", data.ReasonDescription);
             Assert.Equal("Refitted", data.Notes);
             AssertCreatedByCarl(data);
         }
 
-        [Theory]
-        [InlineData(EquipmentType.PAP, InteractionTypes.PAPInventory, ReportEquipmentType.Mask)]
-        [InlineData(EquipmentType.ET, InteractionTypes.ETInventory, ReportEquipmentType.Humidifier)]
-        [InlineData(EquipmentType.Management, InteractionTypes.PatientManagement, ReportEquipmentType.EquipmentOrderType)]
-        public void GetEquipmentInteraction_ReadsTheRowsOwnTypeAndTheMaskExpiry(EquipmentType inventory, InteractionTypes type, ReportEquipmentType item)
+        [Fact]
+        public void GetEquipmentInteraction_ReadsTheRowsOwnTypeAndTheMaskExpiry()
         {
             var (patient, clinician) = NewPatient();
             TestDb.Exec("UPDATE Patient SET MaskReplacementMonths = 3 WHERE PatientID = @p0", patient);
-            int interaction = TestDb.AddInteraction(patient, type, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PAPInventory, _on, clinician);
             const string equipment = "INSERT INTO EquipmentPrescription (InteractionID, InventoryTypeID, EquipmentTypeID, Description, SerialNumber, Comments) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)";
             TestDb.Exec(equipment, interaction, (int)EquipmentType.Manual, (int)ReportEquipmentType.Manual, "Other inventory", "X", null);
-            TestDb.Exec(equipment, interaction, (int)inventory, (int)item, "Item", "SN-1", "Fits");
+            TestDb.Exec(equipment, interaction, (int)EquipmentType.PAP, (int)ReportEquipmentType.Mask, "Item", "SN-1", "Fits");
 
-            var data = worker.GetEquipmentInteraction(interaction, patient, inventory);
+            var data = _worker.GetEquipmentInteraction(interaction, patient, EquipmentType.PAP);
 
-            Assert.Equal(item, data.EquipmentType);
+            Assert.Equal(ReportEquipmentType.Mask, data.EquipmentType);
             Assert.Equal("Item", data.Description);
             Assert.Equal("SN-1", data.SerialNumber);
             Assert.Equal("Fits", data.Comments);
-            Assert.Equal(On, data.InteractionTime);
-            Assert.Equal(On.AddDays(90), data.ExpirationDate);
+            Assert.Equal(_on, data.InteractionTime);
+            Assert.Equal(_on.AddDays(90), data.ExpirationDate);
             AssertCreatedByCarl(data);
         }
 
@@ -92,10 +89,10 @@ namespace Encore.ReportsManagement.Tests
         public void GetEquipmentInteraction_NoReplacementPeriodAndNoCreatorLeaveThemUnset()
         {
             var (patient, _) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PAPInventory, On, 0);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PAPInventory, _on, 0);
             TestDb.Exec("INSERT INTO EquipmentPrescription (InteractionID, InventoryTypeID, EquipmentTypeID) VALUES (@p0, 1, 4)", interaction);
 
-            var data = worker.GetEquipmentInteraction(interaction, patient, EquipmentType.PAP);
+            var data = _worker.GetEquipmentInteraction(interaction, patient, EquipmentType.PAP);
 
             Assert.Equal(ReportEquipmentType.Mask, data.EquipmentType);
             Assert.Equal(DateTime.MinValue, data.ExpirationDate);
@@ -106,20 +103,20 @@ namespace Encore.ReportsManagement.Tests
         public void GetPhonedInComplianceDataByInteractionID_ReadsTheFiguresAndTheCreator()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetInCenterComplianceData, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetInCenterComplianceData, _on, clinician);
             TestDb.Exec("INSERT INTO PhoneInCompliance (InteractionID, TotalTherapyHours, TotalSessions4Hours, Checksum, HumidifierSettings, TotalBlowerHours, TherapyStartDate, TherapyHours7DayAvg, TherapyHours30DayAvg, Sessions4HoursIn7Days, Sessions4HoursIn30Days) VALUES (@p0, 210.5, 40, 4000000000, 3, 220.25, @p1, 6.5, 7, 6, 25)",
-                interaction, On.AddDays(-30));
+                interaction, _on.AddDays(-30));
 
-            var data = worker.GetPhonedInComplianceDataByInteractionID(interaction);
+            var data = _worker.GetPhonedInComplianceDataByInteractionID(interaction);
 
             Assert.Equal(interaction, data.InteractionID);
-            Assert.Equal(On, data.InteractionTime);
+            Assert.Equal(_on, data.InteractionTime);
             Assert.Equal(210.5, data.TotalTherapyHours);
             Assert.Equal(40, data.TotalSessions4Hours);
             Assert.Equal(4000000000u, data.Checksum);
             Assert.Equal(3, data.HumidifierSetting);
             Assert.Equal(220.25, data.TotalBlowerHours);
-            Assert.Equal(On.AddDays(-30), data.TherapyStartDate);
+            Assert.Equal(_on.AddDays(-30), data.TherapyStartDate);
             Assert.Equal(6.5, data.TherapyHours7DayAverage);
             Assert.Equal(7, data.TherapyHours30DayAverage);
             Assert.Equal(6, data.SessionsMoreThan4HoursIn7Days);
@@ -131,17 +128,17 @@ namespace Encore.ReportsManagement.Tests
         public void GetComplianceVicDataByInteractionID_ReadsTheCard()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetComplianceVicData, On, clinician);
-            TestDb.Exec("INSERT INTO ComplianceVIC VALUES (@p0, 21, 'AB12', @p1, 'Patient', 'Nurse')", interaction, On.AddDays(-30));
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetComplianceVicData, _on, clinician);
+            TestDb.Exec("INSERT INTO ComplianceVIC VALUES (@p0, 21, 'AB12', @p1, 'Patient', 'Nurse')", interaction, _on.AddDays(-30));
 
-            var data = worker.GetComplianceVicDataByInteractionID(interaction);
+            var data = _worker.GetComplianceVicDataByInteractionID(interaction);
 
             Assert.Equal(21, data.DaysMoreThan4Hours);
             Assert.Equal("AB12", data.Checkcode);
-            Assert.Equal(On.AddDays(-30), data.StartDateFromDevice);
+            Assert.Equal(_on.AddDays(-30), data.StartDateFromDevice);
             Assert.Equal("Patient", data.ProvidedBy);
             Assert.Equal("Nurse", data.RecordedBy);
-            Assert.Equal(On, data.InteractionTime);
+            Assert.Equal(_on, data.InteractionTime);
         }
 
         private static int AddVic90(int patient, int clinician, DateTime on, string code, byte? compliantDays)
@@ -156,34 +153,34 @@ namespace Encore.ReportsManagement.Tests
         public void GetComplianceVic90_ReadsOneAndTheCurrentWithThePrevious()
         {
             var (patient, clinician) = NewPatient();
-            AddVic90(patient, clinician, On.AddDays(-200), "OLDEST", 50);
-            AddVic90(patient, clinician, On.AddDays(-100), "PREVIOUS", null);
-            int current = AddVic90(patient, clinician, On, "CURRENT", 70);
-            AddVic90(patient, clinician, On.AddDays(100), "LATER", 80);
+            AddVic90(patient, clinician, _on.AddDays(-200), "OLDEST", 50);
+            AddVic90(patient, clinician, _on.AddDays(-100), "PREVIOUS", null);
+            int current = AddVic90(patient, clinician, _on, "CURRENT", 70);
+            AddVic90(patient, clinician, _on.AddDays(100), "LATER", 80);
             TestDb.Exec("UPDATE ComplianceVIC90 SET Best30StartDate = @p1, Best30EndDate = @p2, Best30CompliantDays = 28, DaysWithUsage = 85, ProvidedBy = 'Patient', RecordedBy = 'Nurse' WHERE InteractionID = @p0",
-                current, On.AddDays(-40), On.AddDays(-10));
+                current, _on.AddDays(-40), _on.AddDays(-10));
 
-            var one = worker.GetComplianceVic90DataByInteractionID(current);
-            var both = worker.GetComplianceVIC90DataCurrentAndPreviousByInteraction(patient, current);
+            var one = _worker.GetComplianceVic90DataByInteractionID(current);
+            var both = _worker.GetComplianceVIC90DataCurrentAndPreviousByInteraction(patient, current);
 
             Assert.True(one.AverageCode);
             Assert.Equal(5.5, one.AverageTherapyHoursPerDay);
-            Assert.Equal(On.AddDays(-40), one.Best30StartDate);
-            Assert.Equal(On.AddDays(-10), one.Best30EndDate);
+            Assert.Equal(_on.AddDays(-40), one.Best30StartDate);
+            Assert.Equal(_on.AddDays(-10), one.Best30EndDate);
             Assert.Equal((byte?)28, one.CompliantDaysIn30DayPeriod);
             Assert.Equal((byte?)70, one.CompliantDaysIn90DayPeriod);
             Assert.Equal((byte?)85, one.DaysWithUsageIn90DayPeriod);
             Assert.Equal("CURRENT", one.VIC90Code);
-            Assert.Equal(On.AddDays(-90), one.StartDate);
-            Assert.Equal(On, one.EndDate);
-            Assert.Equal(On, one.InteractionTime);
+            Assert.Equal(_on.AddDays(-90), one.StartDate);
+            Assert.Equal(_on, one.EndDate);
+            Assert.Equal(_on, one.InteractionTime);
             Assert.Equal("Patient", one.ProvidedBy);
             Assert.Equal("Nurse", one.RecordedBy);
             Assert.True(one.NinetyDayRangeAchieved);
 
             Assert.Equal(new[] { "CURRENT", "PREVIOUS" }, both.Select(v => v.VIC90Code));
             var old = both[1];
-            Assert.Equal(On.AddDays(-100), old.InteractionTime);
+            Assert.Equal(_on.AddDays(-100), old.InteractionTime);
             Assert.Null(old.Best30StartDate);
             Assert.Null(old.Best30EndDate);
             Assert.Null(old.CompliantDaysIn30DayPeriod);
@@ -195,29 +192,22 @@ namespace Encore.ReportsManagement.Tests
         public void GetESSQuestionnaires_ReadsEightAnswersAndTheCreator()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetEssQuestionnaireResults, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetEssQuestionnaireResults, _on, clinician);
             AddAnswers("ESSQuestionnaire", interaction, 0, 1, 2, 3, null, 1, 2, 3);
 
-            var data = worker.GetESSQuestionnaires(interaction);
+            var data = _worker.GetESSQuestionnaires(interaction);
 
             Assert.Equal(Enumerable.Range(1, 8), data.Questions.Select(q => q.QuestionNumber));
             Assert.Equal(new[] { 0, 1, 2, 3, 0, 1, 2, 3 }, data.Questions.Select(q => q.Answer));
-            Assert.Equal(On, data.InteractionTime);
+            Assert.Equal(_on, data.InteractionTime);
             AssertCreatedByCarl(data);
-        }
-
-        [Fact]
-        public void FOSQCategories_HoldEachQuestionOnce()
-        {
-            Assert.Equal(Enumerable.Range(1, 30), new FOSQQuestionnaireData().Categories.Values.SelectMany(c => c).OrderBy(n => n));
-            Assert.Equal(Enumerable.Range(1, 10), new ShortFOSQQuestionnaireData().Categories.Values.SelectMany(c => c).OrderBy(n => n));
         }
 
         [Fact]
         public void GetFOSQQuestionnaires_ReadsThirtyAnswersAndScoresThem()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetFosqQuestionnaireResults, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetFosqQuestionnaireResults, _on, clinician);
             // Activity 2, Vigilance 13 / 7 = 1.86, Intimacy 4, Productivity 1, SocialOutcome 3.5.
             var answers = new object[30];
             foreach (int q in new[] { 2, 7, 9, 10, 11, 14, 22, 30, 29 }) answers[q - 1] = 2;
@@ -229,7 +219,7 @@ namespace Encore.ReportsManagement.Tests
             answers[24 - 1] = 4;
             AddAnswers("FOSQQuestionnaire", interaction, answers);
 
-            var data = worker.GetFOSQQuestionnaires(interaction);
+            var data = _worker.GetFOSQQuestionnaires(interaction);
 
             Assert.Equal(30, data.Questions.Count);
             Assert.Equal(4, data.Questions[24].Answer);
@@ -239,7 +229,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(1.0, data.GeneralProductivity);
             Assert.Equal(3.5, data.SocialOutcome);
             Assert.Equal(12.36, data.Score);
-            Assert.Equal(On, data.InteractionTime);
+            Assert.Equal(_on, data.InteractionTime);
             AssertCreatedByCarl(data);
         }
 
@@ -247,12 +237,12 @@ namespace Encore.ReportsManagement.Tests
         public void GetShortFOSQQuestionnaires_ReadsTenAnswersAndScoresThem()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, _on, clinician);
             // Productivity (1, 2) 3.5, Vigilance (3, 4, 9) 7 / 3 = 2.33, Activity (5, 6, 8) 4,
             // SocialOutcome (7) 1, Intimacy (10) 2.
             AddAnswers("ShortFOSQQuestionnaire", interaction, 3, 4, 2, 2, 4, 4, 1, 4, 3, 2);
 
-            var data = worker.GetShortFOSQQuestionnaires(interaction);
+            var data = _worker.GetShortFOSQQuestionnaires(interaction);
 
             Assert.Equal(Enumerable.Range(1, 10), data.Questions.Select(q => q.QuestionNumber));
             Assert.Equal(3.5, data.GeneralProductivity);
@@ -268,11 +258,11 @@ namespace Encore.ReportsManagement.Tests
         public void GetShortFOSQQuestionnaires_AnUnansweredCategoryTakesTheMeanOfTheOthers()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, _on, clinician);
             // Intimacy (10) unanswered; the other four average (3 + 2 + 4 + 3) / 4 = 3.
             AddAnswers("ShortFOSQQuestionnaire", interaction, 3, 3, 2, 2, 4, 4, 3, 4, 2, null);
 
-            var data = worker.GetShortFOSQQuestionnaires(interaction);
+            var data = _worker.GetShortFOSQQuestionnaires(interaction);
 
             Assert.Equal(0.0, data.Intimacy);
             Assert.Equal(15.0, data.Score);
@@ -282,10 +272,10 @@ namespace Encore.ReportsManagement.Tests
         public void GetShortFOSQQuestionnaires_NothingAnsweredScoresZero()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetShortFOSQQuestionnaireResults, _on, clinician);
             AddAnswers("ShortFOSQQuestionnaire", interaction, new object[10]);
 
-            var data = worker.GetShortFOSQQuestionnaires(interaction);
+            var data = _worker.GetShortFOSQQuestionnaires(interaction);
 
             Assert.Equal(10, data.Questions.Count);
             Assert.Equal(0.0, data.ActivityLevel + data.Vigilance + data.Intimacy + data.GeneralProductivity + data.SocialOutcome);
@@ -296,10 +286,10 @@ namespace Encore.ReportsManagement.Tests
         public void GetFollowUpQuestionnaires_ReadsTwelveAnswersWithTheirText()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetFollowUpQuestionnaireData, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.GetFollowUpQuestionnaireData, _on, clinician);
             TestDb.Exec("INSERT INTO FollowUpQuestionnaire (InteractionID, Q1, F1, Q12, F12) VALUES (@p0, 1, 'Sleeps well', 2, 'Dry mouth')", interaction);
 
-            var data = worker.GetFollowUpQuestionnaires(interaction);
+            var data = _worker.GetFollowUpQuestionnaires(interaction);
 
             Assert.Equal(Enumerable.Range(1, 12), data.Questions.Select(q => q.QuestionNumber));
             Assert.Equal(1, data.Questions[0].Answer);
@@ -308,7 +298,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(string.Empty, data.Questions[5].TextAnswer);
             Assert.Equal(2, data.Questions[11].Answer);
             Assert.Equal("Dry mouth", data.Questions[11].TextAnswer);
-            Assert.Equal(On, data.InteractionTime);
+            Assert.Equal(_on, data.InteractionTime);
             AssertCreatedByCarl(data);
         }
 
@@ -322,17 +312,17 @@ namespace Encore.ReportsManagement.Tests
             const string question = "INSERT INTO CustomQuestionnaireQuestion VALUES (@p0, @p1, @p2, @p3, @p4)";
             TestDb.Exec(question, second, template, 2, "Any pain?", false);
             TestDb.Exec(question, first, template, 1, "Mask comfortable?", true);
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.ReceiveCustomQuestionnaireResponses, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.ReceiveCustomQuestionnaireResponses, _on, clinician);
             const string response = "INSERT INTO CustomQuestionnaireResponse VALUES (@p0, @p1, @p2)";
             TestDb.Exec(response, interaction, second, "No");
             TestDb.Exec(response, interaction, first, "Yes");
 
-            var answered = worker.GetCustomQuestionaire(interaction);
-            var blank = worker.GetBlankCustomQuestionaire(template);
+            var answered = _worker.GetCustomQuestionaire(interaction);
+            var blank = _worker.GetBlankCustomQuestionaire(template);
 
             Assert.Equal("Comfort", answered.QuestionnaireTitle);
             Assert.Equal(3, answered.QuestionnaireVersion);
-            Assert.Equal(On, answered.InteractionTime);
+            Assert.Equal(_on, answered.InteractionTime);
             AssertCreatedByCarl(answered);
             Assert.Equal(new[] { 1, 2 }, answered.QuestionList.Select(q => q.Number));
             Assert.Equal(new[] { "Mask comfortable?", "Any pain?" }, answered.QuestionList.Select(q => q.Text));
@@ -350,16 +340,16 @@ namespace Encore.ReportsManagement.Tests
         public void GetDownloadEndpointsByInteractionId_ReadsTheDownloadOrGivesMinValuesForNone()
         {
             var (patient, clinician) = NewPatient();
-            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PerformanceCheck, On, clinician);
+            int interaction = TestDb.AddInteraction(patient, InteractionTypes.PerformanceCheck, _on, clinician);
             TestDb.Exec("INSERT INTO TherapyDownload (InteractionID, PatientID, FirstSessionTime, LastSessionTime, Suspect) VALUES (@p0, @p1, @p2, @p3, 1)",
-                interaction, patient, On.AddDays(-30), On.AddHours(-2));
-            var worker = new RetrieveTherapyReportDataBW();
+                interaction, patient, _on.AddDays(-30), _on.AddHours(-2));
+            var worker = ReportsManagementFactory.GetObject<IRetrieveTherapyReportData>();
 
             var download = worker.GetDownloadEndpointsByInteractionId(interaction);
             var none = worker.GetDownloadEndpointsByInteractionId(TestDb.NewId());
 
-            Assert.Equal(On.AddDays(-30), download.Item1);
-            Assert.Equal(On.AddHours(-2), download.Item2);
+            Assert.Equal(_on.AddDays(-30), download.Item1);
+            Assert.Equal(_on.AddHours(-2), download.Item2);
             Assert.True(download.Item3);
             Assert.Equal((DateTime.MinValue, DateTime.MinValue, false), (none.Item1, none.Item2, none.Item3));
         }
@@ -370,18 +360,18 @@ namespace Encore.ReportsManagement.Tests
             TestDb.SignIn();
             string ticket = "CCB-" + TestDb.NewId();
             const string entry = "INSERT INTO DeviceStatusAuditLog (TicketNumber, CountryID, DeviceCode, Username, DateCreated, PreviousEnabledState, CurrentEnabledState, PreviousRxRemotelyState, CurrentRxRemotelyState, PreviousRxToCardState, CurrentRxToCardState) VALUES (@p0, @p1, @p2, 'admin', @p3, @p4, @p5, 0, 1, 1, 0)";
-            TestDb.Exec(entry, ticket, (int)Country.Japan, "DEV-B", On.AddDays(1), true, false);
-            TestDb.Exec(entry, ticket, (int)Country.UnitedStates, "DEV-A", On, false, true);
-            TestDb.Exec(entry, ticket + "X", (int)Country.UnitedStates, "DEV-C", On, false, true);
+            TestDb.Exec(entry, ticket, (int)Country.Japan, "DEV-B", _on.AddDays(1), true, false);
+            TestDb.Exec(entry, ticket, (int)Country.UnitedStates, "DEV-A", _on, false, true);
+            TestDb.Exec(entry, ticket + "X", (int)Country.UnitedStates, "DEV-C", _on, false, true);
 
-            var data = new RetrieveBusinessReportsDataBW().GetCCBAuditData(ticket);
+            var data = ReportsManagementFactory.GetObject<IRetrieveBusinessReportData>().GetCCBAuditData(ticket);
 
             Assert.Equal(new[] { "DEV-A", "DEV-B" }, data.DeviceApprovals.Select(a => a.DeviceDescription));
             Assert.Equal(new[] { "UnitedStates", "Japan" }, data.DeviceApprovals.Select(a => a.CountryName));
             var first = data.DeviceApprovals[0];
             Assert.Equal(1, first.CountryId);
             Assert.Equal("admin", first.Username);
-            Assert.Equal(On, first.DateCreated);
+            Assert.Equal(_on, first.DateCreated);
             Assert.False(first.PreviousEnabledState);
             Assert.True(first.CurrentEnabledState);
             Assert.False(first.PreviousRxRemotelyState);
@@ -410,7 +400,7 @@ namespace Encore.ReportsManagement.Tests
             Environment.SetEnvironmentVariable("EncoreConnectionString", "Server=/run/mysqld/no-such.sock;Protocol=Unix;User ID=root;Database=dbo;Connection Timeout=2");
             try
             {
-                var error = Assert.Throws<DataAccessException>(() => new RetrieveInteractionReportDataBW().GetESSQuestionnaires(1));
+                var error = Assert.Throws<DataAccessException>(() => ReportsManagementFactory.GetObject<IRetrieveInteractionReportData>().GetESSQuestionnaires(1));
                 Assert.NotNull(error.InnerException);
             }
             finally

@@ -1,13 +1,16 @@
 using System;
 using Encore.DataContainers;
 using Encore.DataContainers.Entity;
-using Encore.ReportsManagement.BW;
+using Encore.ReportsManagement.Contract.Factories;
+using Encore.ReportsManagement.Contract.Interfaces;
 using Xunit;
 
 namespace Encore.ReportsManagement.Tests
 {
     public class PatientDataTests
     {
+        private readonly IRetrieveInteractionReportData _worker = ReportsManagementFactory.GetObject<IRetrieveInteractionReportData>();
+
         [Fact]
         public void GetPatientData_ReadsDemographicsAndSettings()
         {
@@ -19,7 +22,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.SetSetting((int)EntityHierarchyLevel.Patient, patientId, EntitySettingDefinitions.PatientStartOfDayHour.Id, 9);
             TestDb.SetSetting((int)EntityHierarchyLevel.Office, user.OfficeId, EntitySettingDefinitions.UseNHSNumber.Id, 1);
 
-            var patient = new RetrieveInteractionReportDataBW().GetPatientData(patientId);
+            var patient = _worker.GetPatientData(patientId);
 
             Assert.Equal("Ada", patient.FirstName);
             Assert.Equal("Leeds", patient.PatientAddress.City);
@@ -36,7 +39,7 @@ namespace Encore.ReportsManagement.Tests
             var user = TestDb.SignIn();
             int patientId = TestDb.AddPatient(user.CompanyId, user.OfficeId);
 
-            var patient = new RetrieveInteractionReportDataBW().GetPatientData(patientId);
+            var patient = _worker.GetPatientData(patientId);
 
             Assert.Equal(12, patient.StartOfDayHour);
             Assert.False(patient.UseNHSNumber);
@@ -48,7 +51,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.SignIn();
             int personId = TestDb.AddPerson("Grace", "Hopper", "Rear Adm.");
 
-            var name = new RetrieveInteractionReportDataBW().GetPersonName(personId);
+            var name = _worker.GetPersonName(personId);
 
             Assert.Equal("Grace", name.FirstName);
             Assert.Equal("Hopper", name.LastName);
@@ -64,10 +67,9 @@ namespace Encore.ReportsManagement.Tests
             var on = new DateTime(2026, 3, 1, 10, 30, 0);
             int activation = TestDb.AddInteraction(patientId, InteractionTypes.PatientActivation, on, clinician);
             int deactivation = TestDb.AddInteraction(patientId, InteractionTypes.PatientDeactivation, on.AddDays(40), clinician);
-            var worker = new RetrieveInteractionReportDataBW();
 
-            var activated = worker.GetPatientActivationData(activation);
-            var deactivated = worker.GetPatientDeactivationData(deactivation);
+            var activated = _worker.GetPatientActivationData(activation);
+            var deactivated = _worker.GetPatientDeactivationData(deactivation);
 
             Assert.Equal("Carl", activated.CreatedByFirstName);
             Assert.Equal("Clinician", activated.CreatedByLastName);

@@ -3,6 +3,7 @@ using System.Security.Principal;
 using System.Threading;
 using Encore.DataContainers;
 using Encore.DataContainers.Security;
+using Encore.Utilities;
 using MySqlConnector;
 
 namespace Encore.ReportsManagement.Tests
@@ -12,16 +13,19 @@ namespace Encore.ReportsManagement.Tests
     /// </summary>
     internal static class TestDb
     {
-        private const string ConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
+        /// <summary>
+        /// The library's database: the EncoreConnectionString setting, else the library's default.
+        /// </summary>
+        public static string ConnectionString => Config.GetString("EncoreConnectionString", "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo");
 
-        private static int lastId = new Random().Next(1, 200000) * 1000;
+        private static int _lastId = new Random().Next(1, 200000) * 1000;
 
         /// <summary>
         /// An id no other test uses.
         /// </summary>
         public static int NewId()
         {
-            return Interlocked.Increment(ref lastId);
+            return Interlocked.Increment(ref _lastId);
         }
 
         /// <summary>

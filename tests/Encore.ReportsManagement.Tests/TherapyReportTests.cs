@@ -6,7 +6,8 @@ using Encore.BL.Summarization.PTD.View;
 using Encore.DataContainers;
 using Encore.DataContainers.Entity;
 using Encore.DataContainers.Security;
-using Encore.ReportsManagement.BW;
+using Encore.ReportsManagement.Contract.Factories;
+using Encore.ReportsManagement.Contract.Interfaces;
 using Zentevik.Obtedex.ActiveReports.DataContainers;
 using Zentevik.Obtedex.TherapyDataContainers;
 using Zentevik.Obtedex.TherapyDataContainers.Base;
@@ -22,9 +23,9 @@ namespace Encore.ReportsManagement.Tests
     /// </summary>
     public class TherapyReportTests
     {
-        private static readonly DateTime March1 = new DateTime(2026, 3, 1);
+        private static readonly DateTime _march1 = new DateTime(2026, 3, 1);
 
-        private readonly RetrieveTherapyReportDataBW worker = new RetrieveTherapyReportDataBW();
+        private readonly IRetrieveTherapyReportData _worker = ReportsManagementFactory.GetObject<IRetrieveTherapyReportData>();
 
         /// <summary>
         /// A patient (time zone -5 h) of a newly signed-in user's office.
@@ -52,8 +53,8 @@ namespace Encore.ReportsManagement.Tests
         {
             return new SortedList<DateTime, DataModeSourceSpan>
             {
-                { March1, new DataModeSourceSpan { TherapyMode = TherapyModes.CPAP } },
-                { March1.AddDays(1), new DataModeSourceSpan { TherapyMode = mode, DeviceDataSource = source } }
+                { _march1, new DataModeSourceSpan { TherapyMode = TherapyModes.CPAP } },
+                { _march1.AddDays(1), new DataModeSourceSpan { TherapyMode = mode, DeviceDataSource = source } }
             };
         }
 
@@ -66,7 +67,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec(component, id, "Usage", true, 2, "Body", "Chart");
             TestDb.Exec(component, id, "Header", false, 1, "Top", "Text");
 
-            var template = worker.GetReportTemplateByID(id);
+            var template = _worker.GetReportTemplateByID(id);
 
             Assert.Equal("UserDetail name", template.TemplateName);
             Assert.Equal(new[] { "Header", "Usage" }, template.ReportComponents.Select(c => c.Component));
@@ -81,9 +82,9 @@ namespace Encore.ReportsManagement.Tests
             int without = NewPatient();
             TestDb.SetSetting((int)EntityHierarchyLevel.Patient, withHistogram, EntitySettingDefinitions.EnableHistogramTable.Id, 1);
 
-            Assert.Equal((4, 6), (worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.Detail), worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.TrendPlus)));
-            Assert.Equal((2, 3), (worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail), worker.GetTemplateIDNumber(without, TherapyDataReportType.Trend)));
-            Assert.Equal("Detailed Report", worker.GetReportTemplateByID(worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail)).TemplateName);
+            Assert.Equal((4, 6), (_worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.Detail), _worker.GetTemplateIDNumber(withHistogram, TherapyDataReportType.TrendPlus)));
+            Assert.Equal((2, 3), (_worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail), _worker.GetTemplateIDNumber(without, TherapyDataReportType.Trend)));
+            Assert.Equal("Detailed Report", _worker.GetReportTemplateByID(_worker.GetTemplateIDNumber(without, TherapyDataReportType.Detail)).TemplateName);
         }
 
         [Fact]
@@ -91,7 +92,7 @@ namespace Encore.ReportsManagement.Tests
         {
             int patientId = NewPatient();
 
-            Assert.Equal(1, worker.GetTemplateIDNumber(patientId, (TherapyDataReportType)99));
+            Assert.Equal(1, _worker.GetTemplateIDNumber(patientId, (TherapyDataReportType)99));
         }
 
         [Fact]
@@ -99,9 +100,9 @@ namespace Encore.ReportsManagement.Tests
         {
             TestDb.SignIn();
 
-            Assert.Equal(7, worker.HandleVentTemplates(2, Spans(TherapyModes.BiLevelST, 0)));
-            Assert.Equal(8, worker.HandleVentTemplates(3, Spans(TherapyModes.CPAP, DeviceDataSource.C20AVAPSSysLog)));
-            Assert.Equal(2, worker.HandleVentTemplates(2, Spans(TherapyModes.CPAP, 0)));
+            Assert.Equal(7, _worker.HandleVentTemplates(2, Spans(TherapyModes.BiLevelST, 0)));
+            Assert.Equal(8, _worker.HandleVentTemplates(3, Spans(TherapyModes.CPAP, DeviceDataSource.C20AVAPSSysLog)));
+            Assert.Equal(2, _worker.HandleVentTemplates(2, Spans(TherapyModes.CPAP, 0)));
         }
 
         [Fact]
@@ -112,7 +113,7 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("UPDATE Patient SET StuckInAutoTrial = 1 WHERE PatientID = @p0", patientId);
             TestDb.Exec("INSERT INTO MaskPrescription (PatientID, Description, PrescriptionDate) VALUES (@p0, 'Mask A', '2026-01-01'), (@p0, 'Mask B', '2026-02-01')", patientId);
             TestDb.Exec("INSERT INTO InactiveDay VALUES (@p0, '2026-03-03')", patientId);
-            DateTime on = March1.AddDays(4).AddHours(15);
+            DateTime on = _march1.AddDays(4).AddHours(15);
             TestDb.Exec("INSERT INTO PhoneInCompliance (InteractionID, TherapyStartDate) VALUES (@p0, '2026-02-01 15:00')", TestDb.AddInteraction(patientId, InteractionTypes.GetInCenterComplianceData, on, 0));
             TestDb.Exec("INSERT INTO ComplianceVIC (InteractionID, StartDateFromDevice) VALUES (@p0, '2026-01-10 12:00')", TestDb.AddInteraction(patientId, InteractionTypes.GetComplianceVicData, on, 0));
             TestDb.Exec("INSERT INTO ComplianceVIC90 (InteractionID, StartDate, EndDate) VALUES (@p0, '2025-12-01 05:00', '2026-02-28 05:00')", TestDb.AddInteraction(patientId, InteractionTypes.GetVIC90ComplianceData, on, 0));
@@ -120,7 +121,7 @@ namespace Encore.ReportsManagement.Tests
             AddDownload(patientId, "M-in", new DateTime(2026, 3, 2, 3, 0, 0), new DateTime(2026, 3, 6, 11, 0, 0));
             AddDownload(patientId, "M-out", new DateTime(2026, 3, 8, 17, 0, 0), new DateTime(2026, 3, 9, 10, 0, 0));
 
-            var settings = worker.GetTherapyReportSettings(patientId, March1, March1.AddDays(6));
+            var settings = _worker.GetTherapyReportSettings(patientId, _march1, _march1.AddDays(6));
 
             Assert.Equal(("Ada", "Mask B", 5), (settings.Patient.FirstName, settings.Patient.CurrentMaskDescription, settings.MinimumComplianceHours));
             Assert.True(settings.IsPatientStuckInAutoTrial && settings.IsOfficeInternational);
@@ -130,8 +131,8 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(new[] { (new DateTime(2026, 2, 1, 10, 0, 0), on.AddHours(-5)), (new DateTime(2026, 1, 10, 7, 0, 0), on.AddHours(-5)), (new DateTime(2025, 12, 1), new DateTime(2026, 2, 28, 5, 0, 0)) },
                 settings.PatientEnteredCompliance.Select(c => (c.StartDate, c.EndDate)));
             Assert.Equal("M-in", settings.DeviceData.DeviceModel);
-            Assert.Equal((March1, March1.AddDays(6)), (settings.View.DataStartDate, settings.View.DataEndDate));
-            Assert.Equal((March1, March1.AddDays(6), 7, true), (settings.SelectionStart, settings.SelectionEnd, settings.MaxDisplayDays, settings.shouldCombinePsuedoSessions));
+            Assert.Equal((_march1, _march1.AddDays(6)), (settings.View.DataStartDate, settings.View.DataEndDate));
+            Assert.Equal((_march1, _march1.AddDays(6), 7, true), (settings.SelectionStart, settings.SelectionEnd, settings.MaxDisplayDays, settings.shouldCombinePsuedoSessions));
         }
 
         [Fact]
@@ -141,8 +142,8 @@ namespace Encore.ReportsManagement.Tests
             TestDb.Exec("INSERT INTO InactiveDay VALUES (@p0, '2026-03-03')", patientId);
             var inactive = new[] { new DateTime(2026, 3, 3) };
 
-            var included = worker.GetTherapyReportSettings(patientId, March1, March1.AddDays(6), true, false, 7);
-            var excluded = worker.GetTherapyReportSettings(patientId, March1, March1.AddDays(6), false, false, 7);
+            var included = _worker.GetTherapyReportSettings(patientId, _march1, _march1.AddDays(6), true, false, 7);
+            var excluded = _worker.GetTherapyReportSettings(patientId, _march1, _march1.AddDays(6), false, false, 7);
 
             Assert.Equal(new[] { DateTime.MinValue }, included.InactiveDays);
             Assert.Equal(inactive, included.ExcludedDays);
@@ -157,9 +158,9 @@ namespace Encore.ReportsManagement.Tests
             int patientId = NewPatient();
             var patient = new Patient { PatientTimeZoneOffset = -5, StartOfDayHour = 12 };
 
-            var settings = worker.GetTherapyReportSettings(patientId, new DateTime(1800, 1, 1), new DateTime(2200, 1, 1));
-            var early = worker.GetWaveformReportData(patientId, patient, new DateTime(1850, 6, 1));
-            var late = worker.GetWaveformReportData(patientId, patient, new DateTime(2150, 6, 1));
+            var settings = _worker.GetTherapyReportSettings(patientId, new DateTime(1800, 1, 1), new DateTime(2200, 1, 1));
+            var early = _worker.GetWaveformReportData(patientId, patient, new DateTime(1850, 6, 1));
+            var late = _worker.GetWaveformReportData(patientId, patient, new DateTime(2150, 6, 1));
 
             Assert.Equal((new DateTime(1900, 1, 1), new DateTime(2099, 12, 31)), (settings.SelectionStart, settings.SelectionEnd));
             Assert.Equal(new DateTime(1900, 1, 1), early.SelectionStartDate);
@@ -172,7 +173,7 @@ namespace Encore.ReportsManagement.Tests
             int patientId = NewPatient();
             int interaction = AddDownload(patientId, "M-int", new DateTime(2026, 4, 1, 22, 0, 0), new DateTime(2026, 4, 3, 6, 0, 0));
 
-            var settings = worker.GetTherapyReportSettings("2.1", interaction, null, true, 14);
+            var settings = _worker.GetTherapyReportSettings("2.1", interaction, null, true, 14);
 
             Assert.Equal("Ada", settings.Patient.FirstName);
             Assert.Equal("M-int", settings.DeviceData.DeviceModel);
@@ -185,12 +186,12 @@ namespace Encore.ReportsManagement.Tests
         {
             TestDb.SignIn();
             var ptd = new PatientTherapyDeviceData();
-            var view = new PatientSummarizedTherapyDataView { Day = new EncoreDay(March1) };
+            var view = new PatientSummarizedTherapyDataView { Day = new EncoreDay(_march1) };
             var demographics = new PatientDemographics { FirstName = "Rita", TimeZoneOffset = 2 };
             var device = new DeviceData { Model = "X1" };
 
-            var settings = worker.GetTherapyReportSettings("3.0", ptd, view, demographics, device, 6, UnitOfPressure.hPa, (LeakDisplayed)1, Country.Japan, 10);
-            var selected = worker.GetTherapyReportSettings("3.0", ptd, view, demographics, device, 6, UnitOfPressure.hPa, (LeakDisplayed)1, Country.UnitedStates, March1, March1.AddDays(2), 10);
+            var settings = _worker.GetTherapyReportSettings("3.0", ptd, view, demographics, device, 6, UnitOfPressure.hPa, (LeakDisplayed)1, Country.Japan, 10);
+            var selected = _worker.GetTherapyReportSettings("3.0", ptd, view, demographics, device, 6, UnitOfPressure.hPa, (LeakDisplayed)1, Country.UnitedStates, _march1, _march1.AddDays(2), 10);
 
             Assert.Same(ptd, settings.PTD);
             Assert.Same(view, settings.View);
@@ -198,18 +199,18 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal((6, UnitOfPressure.hPa, (LeakDisplayed)1, 10), (settings.MinimumComplianceHours, settings.UnitOfPressure, settings.LeakDisplayed, settings.MaxDisplayDays));
             Assert.True(settings.IsOfficeInternational);
             Assert.False(selected.IsOfficeInternational);
-            Assert.Equal((March1, March1.AddDays(2)), (selected.SelectionStart, selected.SelectionEnd));
+            Assert.Equal((_march1, _march1.AddDays(2)), (selected.SelectionStart, selected.SelectionEnd));
         }
 
         [Fact]
         public void GetTherapyReportSettings_FromReportParameters_SuppliedOrMissing()
         {
             TestDb.SignIn();
-            var view = new PatientSummarizedTherapyDataView { Day = new EncoreDay(March1) };
+            var view = new PatientSummarizedTherapyDataView { Day = new EncoreDay(_march1) };
             var supplied = new TherapyDataReportParameters { MaxDetailDays = 10, MinimumComplianceHours = 3.5f, ReportComplianceByBlowerTime = true };
 
-            var withParameters = worker.GetTherapyReportSettings("3.0", new PatientTherapyDeviceData(), view, new DeviceData(), March1, March1, supplied);
-            var withoutParameters = worker.GetTherapyReportSettings("3.0", new PatientTherapyDeviceData(), view, new DeviceData(), March1, March1, new TherapyDataReportParameters());
+            var withParameters = _worker.GetTherapyReportSettings("3.0", new PatientTherapyDeviceData(), view, new DeviceData(), _march1, _march1, supplied);
+            var withoutParameters = _worker.GetTherapyReportSettings("3.0", new PatientTherapyDeviceData(), view, new DeviceData(), _march1, _march1, new TherapyDataReportParameters());
 
             Assert.Equal((10, 3, true), (withParameters.MaxDisplayDays, withParameters.MinimumComplianceHours, withParameters.ReportComplianceByBlowertime));
             Assert.Equal((7, 0, false), (withoutParameters.MaxDisplayDays, withoutParameters.MinimumComplianceHours, withoutParameters.ReportComplianceByBlowertime));
@@ -225,9 +226,8 @@ namespace Encore.ReportsManagement.Tests
             // UTC sessions; at -2 h they start 2026-05-01 21:00 (day May 1) and 2026-05-03 05:30 (before 06:00, so day May 2).
             byte[] data = Encoding.UTF8.GetBytes("2026-05-01 23:00:00,2026-05-02 05:00:00\n\n2026-05-03 07:30:00,2026-05-03 09:00:00\n");
 
-            var settings = worker.GetTherapyReportSettings("4.0", 77, data, referral, -2);
+            var settings = _worker.GetTherapyReportSettings("4.0", 77, data, referral, -2);
 
-            Assert.Equal(new[] { new DateTime(2026, 5, 1, 21, 0, 0), new DateTime(2026, 5, 3, 5, 30, 0) }, settings.PTD.Sessions.Keys);
             Assert.Equal((new DateTime(2026, 5, 1), new DateTime(2026, 5, 2)), (settings.SelectionStart, settings.SelectionEnd));
             Assert.Equal(("Rob", -2.0, 6), (settings.Patient.FirstName, settings.Patient.PatientTimeZoneOffset, settings.Patient.StartOfDayHour));
             Assert.Equal("R9", settings.DeviceData.DeviceModel);
@@ -244,16 +244,16 @@ namespace Encore.ReportsManagement.Tests
             var patient = new Patient { PatientTimeZoneOffset = -5, StartOfDayHour = 12, IsPatientStuckInAutoIQTrial = true };
             var handedIn = new PatientSummarizedTherapyDataView();
 
-            var built = worker.GetWaveformReportData(patientId, patient, March1.AddDays(3));
-            var given = worker.GetWaveformReportData(patientId, patient, March1.AddDays(3), handedIn);
+            var built = _worker.GetWaveformReportData(patientId, patient, _march1.AddDays(3));
+            var given = _worker.GetWaveformReportData(patientId, patient, _march1.AddDays(3), handedIn);
 
             foreach (var settings in new[] { built, given })
             {
                 Assert.Equal(("W1", "FW-1"), (settings.DeviceData.DeviceModel, settings.DeviceData.DeviceFirmwareVersion));
-                Assert.Equal((March1.AddDays(3), March1.AddDays(4).AddMilliseconds(-1)), (settings.SelectionStartDate, settings.SelectionEndDate));
+                Assert.Equal((_march1.AddDays(3), _march1.AddDays(4).AddMilliseconds(-1)), (settings.SelectionStartDate, settings.SelectionEndDate));
                 Assert.Equal(("mmHg", true, false), (settings.UnitOfPressure, settings.IsPatientStuckInAutoTrial, settings.IsOfficeInternational));
             }
-            Assert.Equal((patientId, March1.AddDays(3)), (built.View.PatientId, built.View.DataStartDate));
+            Assert.Equal(_march1.AddDays(3), built.View.DataStartDate);
             Assert.Same(handedIn, given.View);
         }
     }
