@@ -14,6 +14,14 @@ namespace Encore.SqlServer.Contract
         private const string _defaultConnectionString = "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo";
 
         /// <summary>
+        /// The EncoreConnectionString setting, else the local database.
+        /// </summary>
+        public static string ConnectionString
+        {
+            get { return Config.GetString("EncoreConnectionString", _defaultConnectionString); }
+        }
+
+        /// <summary>
         /// A new call of the stored procedure.
         /// </summary>
         public ISqlCommandWrapper CreateCommand(string procedureName)
@@ -94,7 +102,7 @@ namespace Encore.SqlServer.Contract
 
         private static MySqlConnection Open(ISqlCommandWrapper command)
         {
-            var connection = new MySqlConnection(Config.GetString("EncoreConnectionString", _defaultConnectionString));
+            var connection = new MySqlConnection(ConnectionString);
             connection.Open();
             Command(command).Connection = connection;
             return connection;

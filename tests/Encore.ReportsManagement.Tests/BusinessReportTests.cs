@@ -8,6 +8,7 @@ using Encore.DataContainers.Security;
 using Encore.Exception;
 using Encore.ReportsManagement.Contract.Factories;
 using Encore.ReportsManagement.Contract.Interfaces;
+using Encore.SqlServer.Contract;
 using MySqlConnector;
 using Xunit;
 using Zentevik.Obtedex.ActiveReports.DataContainers.CrossPatient;
@@ -337,7 +338,7 @@ namespace Encore.ReportsManagement.Tests
         /// </summary>
         private static int AuditRows(EncoreIdentity user)
         {
-            using (var connection = new MySqlConnection(TestDb.ConnectionString))
+            using (var connection = new MySqlConnection(EncoreDatabase.ConnectionString))
             using (var command = new MySqlCommand("SELECT COUNT(*) FROM AuditLog WHERE CompanyID = @c AND OfficeID = @o AND UserID = @u", connection))
             {
                 command.Parameters.AddWithValue("@c", user.CompanyId);

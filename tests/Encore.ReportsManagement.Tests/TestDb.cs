@@ -3,7 +3,7 @@ using System.Security.Principal;
 using System.Threading;
 using Encore.DataContainers;
 using Encore.DataContainers.Security;
-using Encore.Utilities;
+using Encore.SqlServer.Contract;
 using MySqlConnector;
 
 namespace Encore.ReportsManagement.Tests
@@ -13,11 +13,6 @@ namespace Encore.ReportsManagement.Tests
     /// </summary>
     internal static class TestDb
     {
-        /// <summary>
-        /// The library's database: the EncoreConnectionString setting, else the library's default.
-        /// </summary>
-        public static string ConnectionString => Config.GetString("EncoreConnectionString", "Server=/run/mysqld/mysqld.sock;Protocol=Unix;User ID=root;Database=dbo");
-
         private static int _lastId = new Random().Next(1, 200000) * 1000;
 
         /// <summary>
@@ -33,7 +28,7 @@ namespace Encore.ReportsManagement.Tests
         /// </summary>
         public static void Exec(string sql, params object[] args)
         {
-            using (var connection = new MySqlConnection(ConnectionString))
+            using (var connection = new MySqlConnection(EncoreDatabase.ConnectionString))
             using (var command = new MySqlCommand(sql, connection))
             {
                 for (int i = 0; i < args.Length; i++)
