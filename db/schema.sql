@@ -823,10 +823,12 @@ END //
 
 -- The company's patients in the offices (a comma-separated list) with their current mask,
 -- humidifier and device mode; FilterBy and IncludeInactive are SQL conditions on these columns,
--- appended as given. Ordered by office, then by the column of the OrderBy group.
+-- appended as given. With IncludePatientSetupDate, only patients set up between the two dates.
+-- Ordered by office, then by the column of the OrderBy group.
 CREATE OR REPLACE PROCEDURE GetCrossPatientData(IN Username VARCHAR(100), IN CompanyID INT, IN Offices TEXT,
                                                 IN FilterBy VARCHAR(1000), IN IncludeInactive VARCHAR(100),
-                                                IN OrderBy VARCHAR(50))
+                                                IN OrderBy VARCHAR(50), IN IncludePatientSetupDate BOOLEAN,
+                                                IN PatientSetupDateStart DATETIME, IN PatientSetupDateEnd DATETIME)
 BEGIN
   PREPARE crossPatient FROM CONCAT(
     'SELECT cp.* FROM (',
@@ -846,10 +848,10 @@ BEGIN
     '  '''' AS NoGroup',
     ' FROM Patient p JOIN Person pp ON pp.PersonID = p.PatientID',
     ' WHERE p.CompanyID = ? AND FIND_IN_SET(p.OfficeID, ?)) cp',
-    ' WHERE 1 = 1', FilterBy, IncludeInactive,
+    ' WHERE (NOT ? OR cp.PatientSetupDate BETWEEN ? AND ?)', FilterBy, IncludeInactive,
     ' ORDER BY cp.PrimaryClinicianOfficeID, CASE ? WHEN ''PatientInterface'' THEN cp.Mask',
     '  WHEN ''HumidifierType'' THEN cp.Humidifier WHEN ''NoGroups'' THEN cp.NoGroup ELSE cp.DeviceMode END, cp.PatientID');
-  EXECUTE crossPatient USING CompanyID, Offices, OrderBy;
+  EXECUTE crossPatient USING CompanyID, Offices, IncludePatientSetupDate, PatientSetupDateStart, PatientSetupDateEnd, OrderBy;
   DEALLOCATE PREPARE crossPatient;
 END //
 
@@ -857,7 +859,7 @@ CREATE OR REPLACE PROCEDURE GetCrossPatientPhonedInComplianceData(IN UserName VA
                                                                   IN FilterBy VARCHAR(1000), IN IncludeInactive VARCHAR(100),
                                                                   IN OrderBy VARCHAR(50))
 BEGIN
-  CALL GetCrossPatientData(UserName, CompanyID, Offices, FilterBy, IncludeInactive, OrderBy);
+  CALL GetCrossPatientData(UserName, CompanyID, Offices, FilterBy, IncludeInactive, OrderBy, FALSE, NULL, NULL);
 END //
 
 -- Per patient of the list (comma-separated ids) of the company: the days with usage between the

@@ -157,11 +157,10 @@ namespace Encore.ReportsManagement
                         {
                             if (displaySetting.Enabled && displaySetting.Visible)
                             {
-                                // A setting id with no translation is shown under its raw id. The
-                                // translations dictionary must not be null here, unlike in
-                                // SetModeAndComfortSettingTranslations.
+                                // A setting id with no translation, or with no translations
+                                // at all, is shown under its raw id.
                                 string name;
-                                if (!translations.TryGetValue(displaySetting.Id, out name))
+                                if (translations == null || !translations.TryGetValue(displaySetting.Id, out name))
                                 {
                                     name = displaySetting.Id;
                                 }
@@ -279,7 +278,7 @@ namespace Encore.ReportsManagement
             {
                 string translatedValue;
 
-                if (translations.TryGetValue(valueKey, out translatedValue))
+                if (translations != null && translations.TryGetValue(valueKey, out translatedValue))
                 {
                     return translatedValue;
                 }
@@ -306,7 +305,7 @@ namespace Encore.ReportsManagement
             {
                 string translatedValue;
 
-                if (translations.TryGetValue(valueKey, out translatedValue))
+                if (translations != null && translations.TryGetValue(valueKey, out translatedValue))
                 {
                     return translatedValue;
                 }

@@ -463,7 +463,7 @@ namespace Encore.ReportsManagement.BW
                 TimeZoneOffset = tzOffset,
                 FirstName = referralPatient.FirstName,
                 LastName = referralPatient.LastName,
-                PcpFirstName = referralPatient.SleepDoctorLastName,
+                PcpFirstName = referralPatient.SleepDoctorFirstName,
                 PcpLastName = referralPatient.SleepDoctorLastName,
                 BirthDate = referralPatient.BirthDate,
                 City = referralPatient.City,
@@ -709,9 +709,7 @@ namespace Encore.ReportsManagement.BW
             }
             if (reportParams.IsOfficeInternational != null)
             {
-                // A supplied IsOfficeInternational value is not copied; its presence only triggers
-                // a lookup from the current identity.
-                reportSettings.IsOfficeInternational = IsOfficeInternational();
+                reportSettings.IsOfficeInternational = reportParams.IsOfficeInternational.Value;
             }
             // Missing MaxDetailDays falls back to seven.
             reportSettings.MaxDisplayDays = reportParams.MaxDetailDays.HasValue ? reportParams.MaxDetailDays.Value : MAX_DISPLAY_DAYS_DEFAULT;
@@ -863,7 +861,7 @@ namespace Encore.ReportsManagement.BW
             {
                 vicDataLatest90Days.InteractionTime = Utility.ToLocalTime(vicDataLatest90Days.InteractionTime, patient.PatientTimeZoneOffset);
                 vicDataLatest90Days.StartDate = Utility.ToLocalTime(vicDataLatest90Days.StartDate, patient.PatientTimeZoneOffset);
-                // EndDate is not converted here, unlike the other end times.
+                vicDataLatest90Days.EndDate = Utility.ToLocalTime(vicDataLatest90Days.EndDate, patient.PatientTimeZoneOffset);
                 patientEnteredComplianceData.Add(new PatientEnteredComplianceData
                 {
                     StartDate = vicDataLatest90Days.StartDate,

@@ -63,6 +63,9 @@ namespace Encore.ReportsManagement.SqlDA
                command.AddInParameter("@FilterBy", SqlDbType.NVarChar, filterBy);
                command.AddInParameter("@IncludeInactive", SqlDbType.NVarChar, includeInactive);
                command.AddInParameter("@OrderBy", SqlDbType.NVarChar, orderBy);
+               command.AddInParameter("@IncludePatientSetupDate", SqlDbType.Bit, includePatientSetupDate);
+               command.AddInParameter("@PatientSetupDateStart", SqlDbType.DateTime, patientSetupDateStart);
+               command.AddInParameter("@PatientSetupDateEnd", SqlDbType.DateTime, patientSetupDateEnd);
                results = DBEncore.GetDataSet(command);
             }
          }

@@ -61,6 +61,8 @@ namespace Encore.ReportsManagement.Tests
             int gone = AddPatient(user, user.OfficeId, "Gone", null, 300, 300, 300);
             TestDb.Exec("UPDATE Patient SET ClinicianID = @p0 WHERE PatientID IN (@p1, @p2)", clinician, good, gone);
             TestDb.Exec("UPDATE Patient SET Active = 0 WHERE PatientID = @p0", gone);
+            TestDb.Exec("UPDATE Patient SET SetupDate = @p0 WHERE PatientID IN (@p1, @p2)", _day.AddDays(2), good, gone);
+            TestDb.Exec("UPDATE Patient SET SetupDate = @p0 WHERE PatientID = @p1", _day.AddDays(-2), low);
             TestDb.Exec("INSERT INTO InsurancePolicy (PatientID, PolicyOrder, ProviderID) VALUES (@p0, 2, @p1)", low, clinician);
             Func<Action<CrossPatientReportSettings>, string[]> names = change =>
             {
@@ -80,6 +82,7 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(new[] { "Ient, Gone", "Ient, Good" }, names(s => { s.ExcludePatientWithHOU = 1; s.Exclude = "HoursOfUsage"; s.HoursCounterHOU = 4; }));
             Assert.Equal(new[] { "Ient, Gone", "Ient, Good" }, names(s => { s.ExcludePatientWithHOU = 1; s.Exclude = "PercentCompliance"; s.HoursCounterHOU = 50; }));
             Assert.Equal(new[] { "Ient, Gone" }, names(s => { s.ExcludePatientWithDOT = 1; s.HoursCounterDOT = 3; }));
+            Assert.Equal(new[] { "Ient, Gone", "Ient, Good" }, names(s => s.IncludePatientSetupDate = true));
         }
 
         [Fact]

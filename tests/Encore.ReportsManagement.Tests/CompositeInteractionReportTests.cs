@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using Encore.DAL.Interface.Prescription;
 using Encore.DataContainers;
 using Encore.DataContainers.Entity;
+using Encore.DI;
 using Encore.ReportsManagement.Contract.Factories;
 using Encore.ReportsManagement.Contract.Interfaces;
 using Encore.Utilities.DataContainers;
@@ -44,6 +46,10 @@ namespace Encore.ReportsManagement.Tests
             Assert.Equal(("27", null, true), Row(prescription, "TubeTemp"));
             Assert.Equal(("3", null, false), Row(prescription, "HumidifierSetting"));
             Assert.Equal(time, latest.InteractionTime);
+            // Without translations, rows show their raw ids and values.
+            var deviceRx = ((IDeviceRxDataAccess)DIContext.GetObject("DeviceRxDataAccess")).LoadByInteractionID(rx);
+            var untranslated = CoreReportUtilities.MapDeviceRxDataToDeviceRxInteraction(deviceRx, "hPa", null).Prescription;
+            Assert.Equal(("HT", null, true), Row(untranslated, "HumidificationMode"));
         }
 
         [Fact]

@@ -127,8 +127,8 @@ namespace Encore.ReportsManagement.Tests
             Assert.True(settings.IsPatientStuckInAutoTrial && settings.IsOfficeInternational);
             Assert.Equal(new[] { new DateTime(2026, 3, 3) }, settings.ExcludedDays);
             Assert.Equal(settings.InactiveDays, settings.View.ExcludedDays);
-            // Times move to the patient's -5 h; the VIC90 end date stays as stored.
-            Assert.Equal(new[] { (new DateTime(2026, 2, 1, 10, 0, 0), on.AddHours(-5)), (new DateTime(2026, 1, 10, 7, 0, 0), on.AddHours(-5)), (new DateTime(2025, 12, 1), new DateTime(2026, 2, 28, 5, 0, 0)) },
+            // Times move to the patient's -5 h.
+            Assert.Equal(new[] { (new DateTime(2026, 2, 1, 10, 0, 0), on.AddHours(-5)), (new DateTime(2026, 1, 10, 7, 0, 0), on.AddHours(-5)), (new DateTime(2025, 12, 1), new DateTime(2026, 2, 28)) },
                 settings.PatientEnteredCompliance.Select(c => (c.StartDate, c.EndDate)));
             Assert.Equal("M-in", settings.DeviceData.DeviceModel);
             Assert.Equal((_march1, _march1.AddDays(6)), (settings.View.DataStartDate, settings.View.DataEndDate));
@@ -222,7 +222,7 @@ namespace Encore.ReportsManagement.Tests
             var user = TestDb.SignIn();
             TestDb.SetSetting((int)EntityHierarchyLevel.Manufacturer, user.CompanyId, EntitySettingDefinitions.PatientStartOfDayHour.Id, 6);
             TestDb.SetSetting((int)EntityHierarchyLevel.Manufacturer, user.CompanyId, EntitySettingDefinitions.MinHoursPerDay.Id, 5);
-            var referral = new ReferralPatient { FirstName = "Rob", DeviceModelNumber = "R9" };
+            var referral = new ReferralPatient { FirstName = "Rob", DeviceModelNumber = "R9", SleepDoctorFirstName = "Sam", SleepDoctorLastName = "Sleep" };
             // UTC sessions; at -2 h they start 2026-05-01 21:00 (day May 1) and 2026-05-03 05:30 (before 06:00, so day May 2).
             byte[] data = Encoding.UTF8.GetBytes("2026-05-01 23:00:00,2026-05-02 05:00:00\n\n2026-05-03 07:30:00,2026-05-03 09:00:00\n");
 
@@ -230,6 +230,7 @@ namespace Encore.ReportsManagement.Tests
 
             Assert.Equal((new DateTime(2026, 5, 1), new DateTime(2026, 5, 2)), (settings.SelectionStart, settings.SelectionEnd));
             Assert.Equal(("Rob", -2.0, 6), (settings.Patient.FirstName, settings.Patient.PatientTimeZoneOffset, settings.Patient.StartOfDayHour));
+            Assert.Equal(("Sam", "Sleep"), (settings.Patient.PrimaryCarePhysician.FirstName, settings.Patient.PrimaryCarePhysician.LastName));
             Assert.Equal("R9", settings.DeviceData.DeviceModel);
             Assert.Equal((5, 7), (settings.MinimumComplianceHours, settings.MaxDisplayDays));
         }
