@@ -624,10 +624,10 @@ namespace Encore.ReportsManagement.BC
                     averageblowerhours =
                         Utility.GetSafeDouble(summarydrecordsrow["TotalBlowerHours"]) / totaldays.TotalDays;
                     averagecomplianceHours = Utility.GetSafeDouble(summarydrecordsrow["TotalTherapyHours"]) /
-                                             (double)totaldays.TotalDays;
+                                             totaldays.TotalDays;
                     // For example, 20 sessions of 4 hours over 25 days gives 80 percent.
                     percentcompiant = Utility.GetSafeDouble(summarydrecordsrow["TotalSessions4Hours"]) /
-                                             (double)totaldays.TotalDays*100;
+                                             totaldays.TotalDays*100;
                 }
                 
                 summarydrecords.Tables[0].Rows[index]["TotalDays"] = totaldays.TotalDays;

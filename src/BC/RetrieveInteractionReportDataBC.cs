@@ -225,12 +225,12 @@ namespace Encore.ReportsManagement.BC
             {
                 // The version is worked out from the whole raw code list, not the current item, so
                 // every code is parsed with the same version.
-                var performanceCheckVersion = global::Zentevik.Obtedex.TherapyParsing.Main.DataEncodeDecode.GetPerformanceCheckVersion(performanceCheckData.RawPerformanceCodes);
+                var performanceCheckVersion = Zentevik.Obtedex.TherapyParsing.Main.DataEncodeDecode.GetPerformanceCheckVersion(performanceCheckData.RawPerformanceCodes);
                 var performanceCheckBase = PerformanceCheckFacade.ParsePerformanceCheckRaw(
                     performanceCheckCodeRaw,
                     performanceCheckVersion);
 
-                performanceCheckData.PerformanceCheckCodes.Add((int)performanceCheckCodeRaw.CodeNumber, performanceCheckBase);
+                performanceCheckData.PerformanceCheckCodes.Add(performanceCheckCodeRaw.CodeNumber, performanceCheckBase);
             }
 
             // Pressure unit is looked up per patient, so the patientId must match the patient of
@@ -292,7 +292,7 @@ namespace Encore.ReportsManagement.BC
             {
                 // Formatting with "N" and parsing back rounds to two decimals using the current
                 // culture, for example 7 over 3 gives 2.33.
-                actualScore = Convert.ToDouble(((double)actualScore / answeredQuestions).ToString("N"));
+                actualScore = Convert.ToDouble((actualScore / answeredQuestions).ToString("N"));
                 totalValue = actualScore;
                 numCategories++;
             }

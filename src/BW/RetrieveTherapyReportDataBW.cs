@@ -214,7 +214,7 @@ namespace Encore.ReportsManagement.BW
             waveformView.GetWaveforms();
 
             DateTime startTime = Utility.ToUTCTime(reportSettings.SelectionStartDate, patient.PatientTimeZoneOffset);
-            DateTime dateBegin = startTime.AddHours((double)patient.StartOfDayHour);
+            DateTime dateBegin = startTime.AddHours(patient.StartOfDayHour);
             // The device window runs from the patient's start-of-day hour on the selected day to
             // the same hour on the following day, both in UTC. Example: offset -5, StartOfDayHour
             // 12, day 2020-03-10 gives 2020-03-10 17:00 to 2020-03-11 17:00 UTC, if ToUTCTime
@@ -271,7 +271,7 @@ namespace Encore.ReportsManagement.BW
             reportSettings.View = view;
 
             DateTime startTime = Utility.ToUTCTime(reportSettings.SelectionStartDate, patient.PatientTimeZoneOffset);
-            DateTime dateBegin = startTime.AddHours((double)patient.StartOfDayHour);
+            DateTime dateBegin = startTime.AddHours(patient.StartOfDayHour);
             DateTime dateEnd = Utility.ToUTCTime(reportSettings.SelectionEndDate.Date.AddDays(1), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
 
             DeviceFacade deviceFacade = DeviceFacade.Factory();
@@ -479,7 +479,7 @@ namespace Encore.ReportsManagement.BW
             {
                 PatientDemographics = CoreReportUtilities.MapPatientDemographicsToPatient(patDemographics),
                 MaxDetailDays = MAX_DISPLAY_DAYS_DEFAULT,
-                MinimumComplianceHours = (float)encoreEntitySettings.GetSettingByDefinition(EntitySettingDefinitions.MinHoursPerDay).GetValue<int>(),
+                MinimumComplianceHours = encoreEntitySettings.GetSettingByDefinition(EntitySettingDefinitions.MinHoursPerDay).GetValue<int>(),
                 LeakDisplayed = (LeakDisplayed)encoreEntitySettings.GetSettingByDefinition(EntitySettingDefinitions.LeakDisplayed).GetValue<int>(),
                 UnitOfPressure = (UnitOfPressure)encoreEntitySettings.GetSettingByDefinition(EntitySettingDefinitions.UnitOfPressure).GetValue<int>(),
                 IsOfficeInternational = false,
@@ -638,8 +638,7 @@ namespace Encore.ReportsManagement.BW
             reportSettings.LeakDisplayed = leakDisplayed;
             reportSettings.IsOfficeInternational = IsOfficeInternational(country);
             reportSettings.MaxDisplayDays = maxDetailDays;
-            // The cast is a no-op because ptd already has this type.
-            reportSettings.PTD = (PatientTherapyDeviceData)ptd;
+            reportSettings.PTD = ptd;
             reportSettings.shouldCombinePsuedoSessions = Boolean.Parse(Config.GetString("shouldCombinePsuedoSessions", "true"));
             return reportSettings;
         }
@@ -661,7 +660,7 @@ namespace Encore.ReportsManagement.BW
             reportSettings.LeakDisplayed = leakDisplayed;
             reportSettings.IsOfficeInternational = IsOfficeInternational(country);
             reportSettings.MaxDisplayDays = maxDetailDays;
-            reportSettings.PTD = (PatientTherapyDeviceData)ptd;
+            reportSettings.PTD = ptd;
             reportSettings.SelectionStart = selectionStartDate;
             reportSettings.SelectionEnd = selectionEndDate;
             reportSettings.shouldCombinePsuedoSessions = Boolean.Parse(Config.GetString("shouldCombinePsuedoSessions", "true"));
@@ -684,7 +683,7 @@ namespace Encore.ReportsManagement.BW
             TherapyReportSettings reportSettings = new TherapyReportSettings();
 
             reportSettings.SoftwareVersion = softwareVersion;
-            reportSettings.PTD = (PatientTherapyDeviceData)ptd;
+            reportSettings.PTD = ptd;
             reportSettings.SelectionStart = startDate;
             reportSettings.SelectionEnd = endDate;
             reportSettings.DeviceData = PatientTherapyDataManagementFacade.MapDeviceDataToDevice(deviceData);
@@ -884,11 +883,11 @@ namespace Encore.ReportsManagement.BW
         private DeviceInfo GetDeviceTypeAndModel(int patientID, Patient patient, DateTime selectionStartDate, DateTime selectionEndDate)
         {
             DateTime startTime = Utility.ToUTCTime(selectionStartDate, patient.PatientTimeZoneOffset);
-            var dateBegin = startTime.AddHours((double) patient.StartOfDayHour);
+            var dateBegin = startTime.AddHours(patient.StartOfDayHour);
 
             // The device window spans from the start day's start-of-day hour to the hour after the
             // end day, in UTC; see the waveform example for the numbers.
-            var dateEnd = Utility.ToUTCTime((selectionEndDate.AddDays(1)), patient.PatientTimeZoneOffset).AddHours((double) patient.StartOfDayHour);
+            var dateEnd = Utility.ToUTCTime((selectionEndDate.AddDays(1)), patient.PatientTimeZoneOffset).AddHours(patient.StartOfDayHour);
 
             var deviceDAO = (ITherapyDeviceDataAccess)DIContext.GetObject("TherapyDeviceDataAccess");
             var deviceData = deviceDAO.GetLastDeviceModel(patientID, dateBegin, dateEnd);
@@ -992,7 +991,7 @@ namespace Encore.ReportsManagement.BW
                             // Same rule as the detail case: a missing "SystemVentTrendReport"
                             // template makes First() throw instead of falling back to the standard
                             // trend layout.
-                            templateID = (int)reportTemplates.Where(T => T.RawTemplateName == "SystemVentTrendReport").First().TemplateID!;
+                            templateID = (int)reportTemplates.Where(T => T.RawTemplateName == "SystemVentTrendReport").First().TemplateID;
                             break;
                     }
                 }
