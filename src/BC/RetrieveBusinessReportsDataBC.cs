@@ -546,19 +546,17 @@ namespace Encore.ReportsManagement.BC
                             phonedInCompliance.PhonedInComplianceData.TherapyHours30DayAverage = Utility.GetSafeDouble(sqlRow["TherapyHours30DayAvg"]);
                             phonedInCompliance.PhonedInComplianceData.TherapyHours7DayAverage = Utility.GetSafeDouble(sqlRow["TherapyHours7DayAvg"]);
 
-                            var crossPhonedInCompliance = phonedInCompliance;
-
                             // Records are collected per patient id inside each group, so one
                             // patient's phoned-in records accumulate in one list.
                             if (!crossPatientOfficeGroups[officeid].CrossPatientPhonedInGroup[groupBy].PatientStatistics.ContainsKey(Utility.GetSafeInt(sqlRow["PatientID"])))
                             {
                                 var statisticList = new List<CrossPatientPhonedInStatistics>();
-                                statisticList.Add(crossPhonedInCompliance);
-                                crossPatientOfficeGroups[officeid].CrossPatientPhonedInGroup[groupBy].PatientStatistics.Add(crossPhonedInCompliance.PatientId, statisticList);
+                                statisticList.Add(phonedInCompliance);
+                                crossPatientOfficeGroups[officeid].CrossPatientPhonedInGroup[groupBy].PatientStatistics.Add(phonedInCompliance.PatientId, statisticList);
                             }
                             else
                             {
-                                crossPatientOfficeGroups[officeid].CrossPatientPhonedInGroup[groupBy].PatientStatistics[crossPhonedInCompliance.PatientId].Add(crossPhonedInCompliance);
+                                crossPatientOfficeGroups[officeid].CrossPatientPhonedInGroup[groupBy].PatientStatistics[phonedInCompliance.PatientId].Add(phonedInCompliance);
                             }
 
                             prevOfficeId = officeid;

@@ -374,9 +374,6 @@ namespace Encore.ReportsManagement.BW
                 if (patInteraction != null)
                 {
                     interaction.Add(patInteraction);
-                    // Clearing the local variable has no effect, because it is assigned again on
-                    // the next pass of the loop.
-                    patInteraction = null;
                 }
             }
 

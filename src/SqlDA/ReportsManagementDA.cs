@@ -964,8 +964,7 @@ namespace Encore.ReportsManagement.SqlDA
                      // Encore.DataContainers value, while the returned row's id is parsed into the
                      // report-side enum. If the id does not parse, no container is built and the
                      // method returns null.
-                     bool boolTryParse = EnumHelper.TryParse<Zentevik.Obtedex.ActiveReports.DataContainers.EquipmentType>(dataRow["EquipmentTypeId"].ToString(), out equipmentType);
-                     if (boolTryParse)
+                     if (EnumHelper.TryParse<Zentevik.Obtedex.ActiveReports.DataContainers.EquipmentType>(dataRow["EquipmentTypeId"].ToString(), out equipmentType))
                      {
                         equipment = new EquipmentInteraction(equipmentType)
                         {
