@@ -456,14 +456,14 @@ namespace Encore.ReportsManagement
                 return true;
             }
 
-            bool isAddressEmpty = IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.Email))
+            bool isContactMethodsEmpty = IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.Email))
                 && IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.Fax))
                 && IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.House))
                 && IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.Mobile))
                 && IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.Work))
                 && IsNullOrWhiteSpace(contactMethods.GetValue(ContactMethodType.AlternatePhone));
 
-            return isAddressEmpty;
+            return isContactMethodsEmpty;
         }
 
         /// <summary>

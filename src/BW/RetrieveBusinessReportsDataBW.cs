@@ -199,12 +199,12 @@ namespace Encore.ReportsManagement.BW
         /// <summary>
         /// Gets the Office Id for the person
         /// </summary>
-        /// <param name="patientId">The person's Id</param>
-        /// <returns>The office ID the patient is registered to</returns>
-        private static int GetOfficeIdByPersonId(int patientId)
+        /// <param name="personId">The person's Id</param>
+        /// <returns>The office ID the person is registered to</returns>
+        private static int GetOfficeIdByPersonId(int personId)
         {
             IOfficeDataAccess accessor = (IOfficeDataAccess)DIContext.GetObject("OfficeDataAccess");
-            return accessor.GetOfficeIdByPersonId(patientId);
+            return accessor.GetOfficeIdByPersonId(personId);
         }
     }
 }

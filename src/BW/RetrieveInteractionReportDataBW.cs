@@ -220,10 +220,10 @@ namespace Encore.ReportsManagement.BW
         {
             // The raw type ID is cast without a range check. An ID with no matching case falls to
             // the default branch and returns null.
-            InteractionTypes interactionTypeID = (InteractionTypes)interactionTypeId;    
+            InteractionTypes interactionType = (InteractionTypes)interactionTypeId;    
             InteractionData interaction = null;
 
-            switch (interactionTypeID)
+            switch (interactionType)
             {
                 case InteractionTypes.PrescribeDeviceRx:
                     interaction = GetDeviceRxInteraction(interactionId, patientId);

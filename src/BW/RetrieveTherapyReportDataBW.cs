@@ -136,8 +136,8 @@ namespace Encore.ReportsManagement.BW
                         if (deviceRx != null)
                         {
                             Dictionary<string, string> translations = DeviceDefinitionUtilities.GetTranslations(Thread.CurrentThread.CurrentUICulture);
-                            string UnitOfPressure = CoreReportUtilities.GetPatientUnitOfPressure(patientId);
-                            devicePrescription = CoreReportUtilities.MapDeviceRxDataToDeviceRxInteraction(deviceRx, UnitOfPressure, translations);
+                            string unitOfPressure = CoreReportUtilities.GetPatientUnitOfPressure(patientId);
+                            devicePrescription = CoreReportUtilities.MapDeviceRxDataToDeviceRxInteraction(deviceRx, unitOfPressure, translations);
                         }
                     }
                 }
@@ -985,13 +985,13 @@ namespace Encore.ReportsManagement.BW
                             // First() throws if the current user's template list has no entry with
                             // this raw name, so the ventilator templates must exist for every user
                             // who can run a detail report on ventilation-mode data.
-                            templateID = (int)reportTemplates.Where(T => T.RawTemplateName == "SystemVentDetailedReport").First().TemplateID;
+                            templateID = (int)reportTemplates.Where(template => template.RawTemplateName == "SystemVentDetailedReport").First().TemplateID;
                             break;
                         case TREND_TEMPLATE_ID:
                             // Same rule as the detail case: a missing "SystemVentTrendReport"
                             // template makes First() throw instead of falling back to the standard
                             // trend layout.
-                            templateID = (int)reportTemplates.Where(T => T.RawTemplateName == "SystemVentTrendReport").First().TemplateID;
+                            templateID = (int)reportTemplates.Where(template => template.RawTemplateName == "SystemVentTrendReport").First().TemplateID;
                             break;
                     }
                 }
