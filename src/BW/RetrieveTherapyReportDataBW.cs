@@ -50,8 +50,8 @@ namespace Encore.ReportsManagement.BW
         /// The MAX_DISPLAY_DAYS_DEFAULT.
         /// </summary>
         const int MAX_DISPLAY_DAYS_DEFAULT = 7;
-        const int DETAIL_TEMPLATE_ID = 2;
-        const int TREND_TEMPLATE_ID = 3;
+        const int DETAIL_TEMPLATE_ID = (int)TemplateTypes.SystemDetailedReport;
+        const int TREND_TEMPLATE_ID = (int)TemplateTypes.SystemTrendReport;
 
         /// <summary>
         /// This function returns the report template by template ID.
