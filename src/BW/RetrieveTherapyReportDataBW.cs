@@ -991,7 +991,7 @@ namespace Encore.ReportsManagement.BW
                             // Same rule as the detail case: a missing "SystemVentTrendReport"
                             // template makes First() throw instead of falling back to the standard
                             // trend layout.
-                            templateID = (int)reportTemplates.Where(template => template.RawTemplateName == "SystemVentTrendReport").First().TemplateID;
+                            templateID = (int)reportTemplates.Where(template => template.RawTemplateName == "SystemVentTrendReport").First().TemplateID!;
                             break;
                     }
                 }
